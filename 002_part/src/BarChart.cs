@@ -557,7 +557,7 @@ public class BarChart : MonoBehaviour
 			}
 			else
 			{
-				GUITable.dialogs.SetWarnMessage("Error while looking for data to chart. Please go to the Data tab and verify titles and numbers. Then select the area to chart before going to the Chart tab. Some charts do not accept multi dimensional data.", Dialogs.MessageButtons.OK);
+				GUITable.dialogs.SetWarnMessage("Error while looking for data to chart. Please go to the Data tab and verify titles and numbers. Then select the area to chart before going to the Chart tab. Some charts do not accept multi dimensional data.", Dialogs.MessageButtons.Ok);
 			}
 		}
 		else if (GUITable.graphType != 0 && imActive)

@@ -107,9 +107,9 @@ public partial class GUIAbout : UnityEngine.MonoBehaviour
                     {
                         GUIAbout.theplatform = "Windows - Web";
                     }
-                    string theCorrectKeycode = this.generatePassword(this.emailString, "Subscription");
-                    string theSecondKeycode = this.generatePassword(this.emailString, "Charts");
-                    string theThirdKeycode = this.generatePassword(this.emailString, "PayPerPlay");
+                    string theCorrectKeycode = GUIAbout.generatePassword(this.emailString, "Subscription");
+                    string theSecondKeycode = GUIAbout.generatePassword(this.emailString, "Charts");
+                    string theThirdKeycode = GUIAbout.generatePassword(this.emailString, "PayPerPlay");
                     if (theSecondKeycode != this.keycodeString && theThirdKeycode != this.keycodeString && theCorrectKeycode != this.keycodeString)
                     {
                         this.messageString = "Invalid Email or Key Code. Please check and try again.";

@@ -105,7 +105,7 @@ public class LineChart : MonoBehaviour
 		indexStr = 0; // Build current labels on z-axis
 		if (!isSelectionValid)
 		{
-			GUITable.dialogs.SetWarnMessage ("Error while looking for data to chart. Please go to the Data tab and verify titles and numbers. Then select the area to chart before going to the Chart tab. Some charts do not accept multi dimensional data.", Dialogs.MessageButtons.ok);
+			GUITable.dialogs.SetWarnMessage ("Error while looking for data to chart. Please go to the Data tab and verify titles and numbers. Then select the area to chart before going to the Chart tab. Some charts do not accept multi dimensional data.", Dialogs.MessageButtons.Ok);
 			yield break;
 		}
 		var baseLine = new UnityScript.Lang.Array();
@@ -288,7 +288,7 @@ public class LineChart : MonoBehaviour
 						graphChart.AddObject (intLine);
 						indexZ += 1;
 					}
-					myTransform.localPosition = new Vector3(-UnityBuiltins.parseFloat(baseLine.length - 1), 0f, -UnityBuiltins.parseFloat(indexZ - 1) + 0.75f);
+					myTransform.localPosition = new Vector3(-UnityBuiltins.parseFloat(baseLine.length - 1), 0f, -UnityBuiltins.parseFloat(indexZ - 1)*0.75f);
 				}
 				else
 				{
@@ -329,7 +329,7 @@ public class LineChart : MonoBehaviour
 						graphChart.AddObject (intLine);
 						indexZ += 1;
 					}
-					myTransform.localPosition = new Vector3(-UnityBuiltins.parseFloat(baseLine.length - 1), 0f, -UnityBuiltins.parseFloat(indexZ - 1) + 0.75f);
+					myTransform.localPosition = new Vector3(-UnityBuiltins.parseFloat(baseLine.length - 1), 0f, -UnityBuiltins.parseFloat(indexZ - 1)*0.75f);
 				}
 			}
 		}

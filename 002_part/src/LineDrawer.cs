@@ -15,8 +15,8 @@ public class LineDrawer : MonoBehaviour {
 	private int i;
 
 	/// <summary>
-	/// Caches the components that DrawLine3D writes to. If DrawLine3D runs before this, myFilter
-	/// and myCollider are still null.
+	/// Caches the components that DrawLine3D writes to. If DrawLine3D runs before this, it looks
+	/// up myFilter and myCollider itself.
 	/// </summary>
 	public virtual IEnumerator Start() {
 		myTransform = transform;
@@ -37,6 +37,8 @@ public class LineDrawer : MonoBehaviour {
 	/// collider. GUITable.graphType 2 gives a flat ribbon; any other value gives a bevelled band.
 	/// </summary>
 	public virtual IEnumerator DrawLine3D(float[] points, float[] oldPoints, float maxValue, float zStart) {
+		if (myFilter == null) myFilter = (MeshFilter)GetComponent(typeof (MeshFilter));
+		if (myCollider == null) myCollider = (MeshCollider)GetComponent(typeof (MeshCollider));
 		Mesh myMesh = new Mesh();
 		myMesh.subMeshCount = 2;
 		Vector3[] vertices = null;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.Xml;
 
 public class Validator : MonoBehaviour {
 	public IEnumerator Start () {

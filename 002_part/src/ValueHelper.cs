@@ -1,0 +1,12 @@
+// The project's value test for table cells (its source is not among these files).
+using System.Globalization;
+
+public static class ValueHelper
+{
+	// True when UnityBuiltins.parseFloat reads the cell as a number.
+	public static bool IsDouble(string s)
+	{
+		float f;
+		return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f);
+	}
+}
