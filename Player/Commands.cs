@@ -77,7 +77,7 @@ public class Commands
 			{
 				case "screen":
 					foreach (GUIRecord r in GUI.Screen)
-						output.WriteLine(r.Kind + " " + Rect(r.Rect) + " \"" + r.Text + "\"" + (string.IsNullOrEmpty(r.Value) ? "" : " = " + r.Value) + (r.Enabled ? "" : " (disabled)"));
+						output.WriteLine((r.Kind + " " + Rect(r.Rect) + " \"" + r.Text + "\"" + (string.IsNullOrEmpty(r.Value) || r.Value == r.Text ? "" : " = " + r.Value) + (r.Enabled ? "" : " (disabled)")).Replace("\n", "\\n"));
 					break;
 				case "scene":
 					Scene();
@@ -111,7 +111,7 @@ public class Commands
 					Menu(rest);
 					break;
 				case "wait":
-					EngineHost.RunSeconds(F(a[1]));
+					Wait(F(a[1]));
 					break;
 				case "quit":
 					Quit();
@@ -123,10 +123,19 @@ public class Commands
 		}
 		catch (Exception e) when (e is FormatException || e is ArgumentException)
 		{
-			output.WriteLine("error: " + e.Message);
+			output.WriteLine("error: " + (e is ArgumentOutOfRangeException ? "missing arguments" : e.Message));
 		}
-		EngineHost.RunFrame();
+		if (!EngineHost.HasQuit)
+			EngineHost.RunFrame();
 		return !EngineHost.HasQuit;
+	}
+
+	// Frames for that many seconds of game time, or until the program quit.
+	static void Wait(float seconds)
+	{
+		float end = Time.time + seconds - 1e-4f;
+		while (Time.time < end && !EngineHost.HasQuit)
+			EngineHost.RunFrame();
 	}
 
 	// Application.Quit, then frames until it took effect; OnApplicationQuit may cancel it.
@@ -191,6 +200,8 @@ public class Commands
 		float x, y;
 		if (a.Count == 3 && float.TryParse(a[1], NumberStyles.Float, inv, out x) && float.TryParse(a[2], NumberStyles.Float, inv, out y))
 			return new Vector2(x, y);
+		if (a.Count < 2)
+			throw new ArgumentException("click X Y, or click \"text\"");
 		string text = string.Join(" ", a.GetRange(1, a.Count - 1));
 		for (int pass = 0; pass < 2; pass++)
 			foreach (GUIRecord r in GUI.Screen)
@@ -254,7 +265,7 @@ public class Commands
 		Press(mods, true);
 		EngineHost.KeyDown(k);
 		if (seconds > 0)
-			EngineHost.RunSeconds(seconds);
+			Wait(seconds);
 		else
 			EngineHost.RunFrame();
 		EngineHost.KeyUp(k);
@@ -344,9 +355,12 @@ public class Commands
 				Vector3 p = cam.WorldToScreenPoint(centre);
 				s.Append(" screen (" + N(p.x) + ", " + N(UnityEngine.Screen.height - p.y) + ")");
 			}
+			CCText text = go.GetComponent<CCText>();
+			if (text != null)
+				s.Append(" text \"" + text.Text + "\"");
 			Renderer r = go.GetComponent<Renderer>();
 			if (r != null)
-				foreach (Material m in r.materials)
+				foreach (Material m in r.sharedMaterials)
 					if (m != null)
 						s.Append(" " + m.name + C(m.color));
 			output.WriteLine(s.ToString());

@@ -239,10 +239,8 @@ public static class Levels
 		graph.sceneLight = light;
 		Fill(Add<GUITable>("Table")).graphChart = graph;
 
-		BarChart bars = Add<BarChart>("BarChart");
-		bars.barRef = bar;
-		bars.pivot = pivot.transform;
-		bars.graphChart = graph;
+		// The pie and line charts clear the shared pivot (the camera target) when the chart type changes and raise it a
+		// frame later; the bar chart raises it at once, so it must update after them.
 		PieChart pie = Add<PieChart>("PieChart");
 		pie.piePiece = slice;
 		pie.pivot = pivot.transform;
@@ -251,6 +249,10 @@ public static class Levels
 		lines.refLine = line;
 		lines.pivot = pivot.transform;
 		lines.graphChart = graph;
+		BarChart bars = Add<BarChart>("BarChart");
+		bars.barRef = bar;
+		bars.pivot = pivot.transform;
+		bars.graphChart = graph;
 
 		graph.fontDepo = Add<FontDepo>("FontDepo");
 		graph.fontDepo.fonts = fonts;

@@ -24,7 +24,7 @@ public class CCText : MonoBehaviour
 		{
 			color = value;
 			Renderer r = GetComponent(typeof(Renderer)) as Renderer;
-			if (r != null)
+			if (r != null && r.material != null)
 				r.material.color = value;
 		}
 	}

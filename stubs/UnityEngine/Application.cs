@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -105,7 +104,7 @@ namespace UnityEngine
 
 	public sealed class SystemInfo
 	{
-		public static string operatingSystem => RuntimeInformation.OSDescription;
+		public static string operatingSystem => Environment.OSVersion.VersionString;
 	}
 
 	public sealed class PlayerPrefs

@@ -88,6 +88,7 @@ namespace UnityEngine
 		Dictionary<string, float> floats = new Dictionary<string, float>();
 		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
+		internal Renderer owner;
 
 		public Material(string name, params string[] shaderProperties)
 		{

@@ -72,18 +72,35 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public Material[] materials { get; set; } = new Material[0];
+		public Material[] sharedMaterials { get; set; } = new Material[0];
+
+		// as Unity does, reading material(s) gives this renderer its own copies, made once
+		public Material[] materials
+		{
+			get
+			{
+				for (int i = 0; i < sharedMaterials.Length; i++)
+				{
+					if (sharedMaterials[i] != null && sharedMaterials[i].owner != this)
+					{
+						sharedMaterials[i] = new Material(sharedMaterials[i]) { owner = this };
+					}
+				}
+				return sharedMaterials;
+			}
+			set { sharedMaterials = value; }
+		}
 
 		public Material material
 		{
-			get { return materials.Length > 0 ? materials[0] : null; }
+			get { return sharedMaterials.Length > 0 ? materials[0] : null; }
 			set
 			{
-				if (materials.Length == 0)
+				if (sharedMaterials.Length == 0)
 				{
-					materials = new Material[1];
+					sharedMaterials = new Material[1];
 				}
-				materials[0] = value;
+				sharedMaterials[0] = value;
 			}
 		}
 	}

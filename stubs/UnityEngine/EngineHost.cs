@@ -273,6 +273,10 @@ namespace UnityEngine
 			{
 				if (b.started && Alive(b) || message == "OnApplicationQuit" && Alive(b))
 				{
+					if (message == "OnGUI")
+					{
+						GUI.HostBeginScript();
+					}
 					Send(b, message);
 				}
 			}

@@ -31,12 +31,22 @@ namespace UnityEngine
 		static int win = -1, count;
 		static EventType passType;
 		static string next, cur, focus, hot;
-		static bool claimed;
+		static bool claimed, selectAll;
 
 		public static void HostBeginPass(Event e)
 		{
 			Event.current = e;
 			passType = e.type;
+			count = 0;
+			claimed = false;
+			rec = new List<GUIRecord>();
+			passWins = new Dictionary<int, Rect>();
+			HostBeginScript();
+		}
+
+		// as Unity does before each script's OnGUI: enabled, changed, skin and groups start afresh
+		public static void HostBeginScript()
+		{
 			enabled = true;
 			changed = false;
 			skin = null;
@@ -44,11 +54,7 @@ namespace UnityEngine
 			ox = oy = 0;
 			clip = new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height);
 			win = -1;
-			count = 0;
 			next = null;
-			claimed = false;
-			rec = new List<GUIRecord>();
-			passWins = new Dictionary<int, Rect>();
 		}
 
 		public static void HostEndPass()
@@ -69,6 +75,7 @@ namespace UnityEngine
 			Screen = new List<GUIRecord>();
 			wins = new Dictionary<int, Rect>();
 			focus = hot = null;
+			selectAll = false;
 			Event.current = null;
 			Event.last = Vector2.zero;
 		}
@@ -294,11 +301,18 @@ namespace UnityEngine
 			{
 				focus = id;
 				claimed = true;
+				selectAll = false;
 				e.Use();
 			}
 			else if (e.type == EventType.KeyDown && focus == id)
 			{
 				char c = e.character;
+				// focus given by FocusControl selects the whole text, so the first key replaces it
+				if (selectAll && (c >= ' ' || e.keyCode == KeyCode.Backspace))
+				{
+					s = "";
+					selectAll = false;
+				}
 				string t = null;
 				if (e.keyCode == KeyCode.Backspace)
 					t = s.Length > 0 ? s.Substring(0, s.Length - 1) : s;
@@ -352,6 +366,7 @@ namespace UnityEngine
 
 		public static void FocusControl(string name)
 		{
+			selectAll |= !string.IsNullOrEmpty(name) && name != focus;
 			focus = string.IsNullOrEmpty(name) ? null : name;
 			claimed = true;
 		}
