@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -20,8 +19,8 @@ namespace UnityEngine
 
 	public sealed class WWW
 	{
-		static readonly HttpClient client = new HttpClient();
-		volatile bool done;
+		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		bool done;
 		string err;
 		byte[] data = new byte[0];
 
@@ -31,7 +30,7 @@ namespace UnityEngine
 		{
 			if (url.StartsWith("file://"))
 			{
-				Task.Run(() => Finish(() => File.ReadAllBytes(new Uri(url).LocalPath)));
+				Finish(() => File.ReadAllBytes(new Uri(url).LocalPath));
 				return;
 			}
 			string host = Environment.GetEnvironmentVariable("WWW_HOST");
@@ -42,7 +41,8 @@ namespace UnityEngine
 				return;
 			}
 			string target = host.TrimEnd('/') + new Uri(url).PathAndQuery;
-			Task.Run(() => Finish(() =>
+			// fetched at once, so the frames (which run faster than real time) never outrun the answer
+			Finish(() =>
 			{
 				HttpResponseMessage r = form == null ? client.GetAsync(target).Result : client.PostAsync(target, new FormUrlEncodedContent(form.fields)).Result;
 				byte[] body = r.Content.ReadAsByteArrayAsync().Result;
@@ -51,7 +51,7 @@ namespace UnityEngine
 					err = (int)r.StatusCode + " " + r.ReasonPhrase;
 				}
 				return body;
-			}));
+			});
 		}
 
 		void Finish(Func<byte[]> fetch)
