@@ -1,11 +1,13 @@
 // Test harness: starts the program in-process as the player does and runs player commands over it.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -24,6 +26,13 @@ public class Script : TextReader
 public class Session : IDisposable
 {
 	public static readonly string Root = FindRoot(AppContext.BaseDirectory);
+	static readonly string cwd = Environment.CurrentDirectory, dataPath = Application.dataPath;
+
+	// Explicit, so the fields above are taken before any session moves the working directory.
+	static Session()
+	{
+	}
+
 	public readonly string Dir = Directory.CreateTempSubdirectory("charts-test").FullName;
 	readonly Script script = new Script();
 	readonly StringWriter output = new StringWriter();
@@ -35,6 +44,9 @@ public class Session : IDisposable
 		if (prefs != null)
 			File.WriteAllText(prefsFile, prefs);
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefsFile);
+		Environment.SetEnvironmentVariable("WWW_HOST", null);
+		Environment.CurrentDirectory = Dir;
+		Application.dataPath = Dir + "/Data";
 		ResetStatics();
 		EngineHost.Reset();
 		Application.platform = platform;
@@ -53,14 +65,12 @@ public class Session : IDisposable
 		return s;
 	}
 
-	public string Out => output.ToString();
-
 	// Runs the commands (and answers) of the text; returns what they printed.
 	public string Do(string text)
 	{
 		int start = output.GetStringBuilder().Length;
 		foreach (string line in text.Split('\n'))
-			script.Lines.Enqueue(line.Replace("$DIR", Dir));
+			script.Lines.Enqueue(line);
 		string command;
 		while (!EngineHost.HasQuit && (command = script.ReadLine()) != null)
 			commands.Run(command);
@@ -69,18 +79,18 @@ public class Session : IDisposable
 	}
 
 	// Repeats a command until the condition holds (for work that waits on real time, like HTTP).
-	public void Until(Func<bool> done, string step = "wait 0.1")
+	public void Until(Func<bool> done)
 	{
 		DateTime end = DateTime.Now.AddSeconds(20);
 		while (!done() && DateTime.Now < end)
 		{
-			Do(step);
+			Do("wait 0.1");
 			Thread.Sleep(5);
 		}
 		Assert.True(done(), "timed out");
 	}
 
-	public string Path2(string name) => Path.Combine(Dir, name);
+	public string InDir(string name) => Path.Combine(Dir, name);
 
 	// The centre of table cell "B3" in GUI coordinates.
 	public static string Cell(string name) => (125 + 150 * (name[0] - 'A')) + " " + (90 + 30 * int.Parse(name.Substring(1)));
@@ -89,7 +99,7 @@ public class Session : IDisposable
 
 	public void Import(string csv) => Do("menu Import Data\n" + Csv(csv));
 
-	// Cells and a block selection written as the table holds them (column-major, 100 rows a column).
+	// Cells written as the table holds them (column-major, 100 rows a column), and a block selection.
 	public static void Table(params string[] rows)
 	{
 		for (int r = 0; r < rows.Length; r++)
@@ -114,6 +124,23 @@ public class Session : IDisposable
 		GUITable.firstColumnHasNames = titleCol;
 	}
 
+	// The sales table, A1:C5 with both title toggles, on the Chart tab.
+	public void SalesChart()
+	{
+		Import("sales.csv");
+		Select("A1", "C5", true, true);
+		Do("click \"Chart\"\nwait 1");
+	}
+
+	// Where an object shows on the screen, as "x y" in GUI coordinates.
+	public static string At(GameObject go)
+	{
+		MeshFilter f = go.GetComponent<MeshFilter>();
+		Vector3 c = f != null && f.mesh != null ? go.transform.TransformPoint(f.mesh.bounds.center) : go.transform.position;
+		Vector3 p = Camera.main.WorldToScreenPoint(c);
+		return p.x.ToString(CultureInfo.InvariantCulture) + " " + (Screen.height - p.y).ToString(CultureInfo.InvariantCulture);
+	}
+
 	public static GameObject[] Tagged(string tag) => EngineHost.SceneObjects.Where(o => o.tag == tag).ToArray();
 
 	public static bool Shows(string text) => GUI.Screen.Any(r => r.Text != null && r.Text.StartsWith(text));
@@ -123,6 +150,8 @@ public class Session : IDisposable
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable("WWW_HOST", null);
+		Environment.CurrentDirectory = cwd;
+		Application.dataPath = dataPath;
 		try
 		{
 			Directory.Delete(Dir, true);
@@ -139,18 +168,29 @@ public class Session : IDisposable
 		return dir;
 	}
 
-	// The scripts' statics live for a whole run, as in a process: back to their initial values.
-	static void ResetStatics()
+	// The scripts' statics live for a whole run, as in a process: back to the values they start with.
+	static readonly List<(FieldInfo, object)> initial = Snapshot();
+
+	static List<(FieldInfo, object)> Snapshot()
 	{
+		List<(FieldInfo, object)> values = new List<(FieldInfo, object)>();
 		foreach (Type t in typeof(GUITable).Assembly.GetTypes())
 		{
 			if (t.IsGenericTypeDefinition)
 				continue;
+			RuntimeHelpers.RunClassConstructor(t.TypeHandle);
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!f.IsLiteral && !f.IsInitOnly)
-					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			t.TypeInitializer?.Invoke(null, null);
+					values.Add((f, f.GetValue(null)));
 		}
+		return values;
+	}
+
+	// Strings and values are kept; the few collections the statics start with are made anew (empty).
+	static void ResetStatics()
+	{
+		foreach ((FieldInfo f, object v) in initial)
+			f.SetValue(null, v == null || v is string || v.GetType().IsValueType ? v : Activator.CreateInstance(v.GetType()));
 	}
 }
 

@@ -6,6 +6,8 @@ using Xunit;
 
 public class Jobs
 {
+	static readonly string web = Path.Combine(Session.Root, "stubs", "web");
+
 	[Fact]
 	public void Job01_IntroOpensEditor()
 	{
@@ -16,5 +18,457 @@ public class Jobs
 		s.Do("wait 3");
 		Assert.Equal("Editor", Application.loadedLevelName);
 		Assert.True(Session.Shows("Titles on First Row"));
+	}
+
+	[Fact]
+	public void Job02_AppStoreQuitsWithoutReceipt()
+	{
+		// The real OS is no Mac OS X 10.6.6 or later, so Validator.Start quits before it looks for a receipt.
+		using Session s = new Session(RuntimePlatform.OSXPlayer, appStore: true);
+		s.Do("wait 3");
+		Assert.True(EngineHost.HasQuit);
+		Assert.NotEqual("Editor", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void Job03_UpdateIsWrittenAndInstalled()
+	{
+		using Session s = new Session();
+		using Web server = new Web(web);
+		s.Until(() => Session.Shows("Update Installed"));
+		string written = Directory.GetFiles(s.Dir).Single(f => f.EndsWith("Data.zip"));
+		Assert.Equal(File.ReadAllBytes(Path.Combine(web, "Charts", "downloads", "WData.zip")), File.ReadAllBytes(written));
+		Assert.False(Session.Shows("Download"));
+		s.Do("wait 3");
+		Assert.Equal("Editor", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void Job03_NewMajorVersionOffersDownload()
+	{
+		using Session s = new Session();
+		string copy = s.InDir("web");
+		foreach (string f in Directory.GetFiles(web, "*", SearchOption.AllDirectories))
+		{
+			string to = Path.Combine(copy, Path.GetRelativePath(web, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		File.WriteAllText(Path.Combine(copy, "Charts", "downloads", "mayorversion.txt"), "3");
+		using Web server = new Web(copy);
+		s.Until(() => Session.Shows("Download"));
+		Assert.True(Session.Shows("There is a new Charts version 1.0.0.2"));
+		Assert.Contains("OpenURL: http", s.Do("click \"Download\""));
+		Assert.Empty(Directory.GetFiles(s.Dir, "*Data.zip"));
+	}
+
+	[Fact]
+	public void Job04_Tabs()
+	{
+		using Session s = Session.Editor();
+		s.Do("click \"Chart\"");
+		Assert.Equal(1, GUITable.selectedOption);
+		Assert.True(Session.Shows("Swap Axis"));
+		s.Do("click \"Instructions\"\nwait 0.5");
+		Assert.Equal("Instructions", Application.loadedLevelName);
+		s.Do("click \"About\"\nwait 0.5");
+		Assert.Equal("About", Application.loadedLevelName);
+		s.Do("click \"Data\"\nwait 0.5");
+		Assert.Equal("Editor", Application.loadedLevelName);
+		Assert.Equal(0, GUITable.selectedOption);
+		Assert.True(Session.Shows("Titles on First Row"));
+	}
+
+	[Fact]
+	public void Job05_TypeEnterArrowsDelete()
+	{
+		using Session s = Session.Editor();
+		s.Do($"click {Session.Cell("A1")}\ntype 7\nkey return\nclick {Session.Cell("A1")}\ntype 42\nkey return");
+		Assert.Equal("42", GUITable.cellData[0]);
+		Assert.True(GUITable.cellsSelected[1]);
+		s.Do("type 5\nkey return\nkey up\nkey right");
+		Assert.Equal("5", GUITable.cellData[1]);
+		Assert.True(GUITable.cellsSelected[101]);
+		Assert.False(GUITable.cellsSelected[2]);
+		s.Do($"click {Session.Cell("A1")}\nkey delete");
+		Assert.Equal("", GUITable.cellData[0]);
+		Assert.Equal("5", GUITable.cellData[1]);
+	}
+
+	[Fact]
+	public void Job06_SelectColumnRowRangeAndCells()
+	{
+		using Session s = Session.Editor();
+		s.Do("click \"B\"");
+		Assert.Equal(100, Enumerable.Range(0, 1300).Count(i => GUITable.cellsSelected[i] && i / 100 == 1));
+		s.Do("click \"3\"");
+		Assert.Equal(13, Enumerable.Range(0, 1300).Count(i => GUITable.cellsSelected[i] && i % 100 == 2));
+		Assert.Equal(13, GUITable.cellsSelected.Count(b => b));
+		s.Do($"click {Session.Cell("A1")}\nshift+click {Session.Cell("C4")}");
+		Assert.Equal((1, 3, 1, 4), (GUITable.firstCol, GUITable.lastCol, GUITable.firstRow, GUITable.lastRow));
+		Assert.Equal(12, GUITable.cellsSelected.Count(b => b));
+		Assert.False(GUITable.isCustomSelection);
+		s.Do($"ctrl+click {Session.Cell("E7")}\nctrl+click {Session.Cell("F9")}");
+		Assert.True(GUITable.isCustomSelection);
+		Assert.True(GUITable.cellsSelected[406] && GUITable.cellsSelected[508]);
+		Assert.Equal(14, GUITable.cellsSelected.Count(b => b));
+	}
+
+	[Fact]
+	public void Job07_TitleToggles()
+	{
+		using Session s = Session.Editor();
+		s.Do("click \"Titles on First Row\"");
+		Assert.True(GUITable.firstRowHasNames);
+		Assert.False(GUITable.firstColumnHasNames);
+		s.Do("click \"Titles on First Column\"\nclick \"Titles on First Row\"");
+		Assert.True(GUITable.firstColumnHasNames);
+		Assert.False(GUITable.firstRowHasNames);
+	}
+
+	[Fact]
+	public void Job08_FileMenu()
+	{
+		using Session s = Session.Editor();
+		s.Import("sales.csv");
+		Assert.Equal("North", GUITable.cellData[1]);
+		Assert.Equal("sales.csv", GUITable.fileName);
+		s.Do("menu Save\nfirst.3dc\nmenu Save As\nsecond.3dc\nmenu New");
+		Assert.True(File.Exists(s.InDir("first.3dc")) && File.Exists(s.InDir("second.3dc")));
+		Assert.Equal("", GUITable.cellData[1]);
+		Assert.Equal("Untitled", GUITable.fileName);
+		s.Do("menu Open\nfirst.3dc\nwait 1");
+		Assert.Equal("North", GUITable.cellData[1]);
+		Assert.Equal("first.3dc", GUITable.fileName);
+		s.Do("menu Exit");
+		Assert.True(EngineHost.HasQuit);
+	}
+
+	[Fact]
+	public void Job08_FileKeys()
+	{
+		using Session s = Session.Editor();
+		s.Do("key ctrl+i\n" + Session.Csv("sales.csv"));
+		Assert.Equal("15", GUITable.cellData[201]);
+		s.Do("key ctrl+s\nfirst.3dc\nkey ctrl+n");
+		Assert.True(File.Exists(s.InDir("first.3dc")));
+		Assert.Equal("", GUITable.cellData[201]);
+		s.Do("key ctrl+o\nfirst.3dc\nwait 1");
+		Assert.Equal("15", GUITable.cellData[201]);
+		s.Do("key ctrl+shift+s\nsecond.3dc");
+		Assert.True(File.Exists(s.InDir("second.3dc")));
+		s.Do("key ctrl+q");
+		Assert.True(EngineHost.HasQuit);
+	}
+
+	[Fact]
+	public void Job09_SavedChartOpensAgain()
+	{
+		using Session s = Session.Editor();
+		s.SalesChart();
+		s.Do("click \"Line\"\nwait 0.5\nmenu Save As\nchart.3dc\nclick \"Data\"\nmenu New");
+		Assert.Equal("", GUITable.cellData[0]);
+		s.Do("menu Open\nchart.3dc\nwait 1");
+		Assert.Equal("Region", GUITable.cellData[0]);
+		Assert.Equal((1, 3, 1, 5), (GUITable.firstCol, GUITable.lastCol, GUITable.firstRow, GUITable.lastRow));
+		Assert.True(GUITable.firstRowHasNames && GUITable.firstColumnHasNames);
+		Assert.Equal(2, GUITable.graphType);
+		Assert.Equal(1, GUITable.selectedOption);
+		Assert.Equal(2, Session.Tagged("LineDraw").Length);
+	}
+
+	[Fact]
+	public void Job10_ResolutionMenuAndCustom()
+	{
+		using Session s = Session.Editor();
+		s.Do("menu 1280 x 1024");
+		Assert.Equal((1280, 1024), (Screen.width, Screen.height));
+		string menus = s.Do("menus");
+		Assert.Contains("[x] 1280 x 1024", menus);
+		Assert.DoesNotContain("[x] 1024 x 768", menus);
+		s.Do("menu Custom");
+		Assert.True(Session.Shows("Custom Resolution"));
+		s.Do("click \"800\"\nkey backspace\nkey backspace\nkey backspace\ntype 900\nclick \"OK\"");
+		Assert.Equal((900, 600), (Screen.width, Screen.height));
+		Assert.False(Session.Shows("Custom Resolution"));
+	}
+
+	[Fact]
+	public void Job11_ToolsMenuHidesPanels()
+	{
+		using Session s = Session.Editor();
+		s.Do("click \"Chart\"\nmenu Scene\nmenu Charts\nmenu Materials\nmenu Animations");
+		Assert.False(Session.Shows("Swap Axis") || Session.Shows("Percent. Bars") || Session.Shows("Chrome") || Session.Shows("Oscillation"));
+		Assert.DoesNotContain("[x] Scene", s.Do("menus"));
+		s.Do("menu Scene");
+		Assert.True(Session.Shows("Swap Axis"));
+		Assert.Contains("[x] Scene", s.Do("menus"));
+	}
+
+	[Fact]
+	public void Job12_EachChartTypeBuildsItsPieces()
+	{
+		using Session s = Session.Editor();
+		s.Import("sales.csv");
+		Session.Select("B2", "B5");
+		s.Do("click \"Chart\"\nwait 0.5");
+		string[] tags = { "Bar", "PiePiece", "LineDraw" };
+		foreach ((string button, string tag, int count) in new[] { ("Bars", "Bar", 4), ("Stacked Bars", "Bar", 4), ("Percent. Bars", "Bar", 4),
+			("Pie", "PiePiece", 4), ("Line", "LineDraw", 1), ("Area", "LineDraw", 1), ("Stacked Area", "LineDraw", 1), ("Percent. Area", "LineDraw", 1) })
+		{
+			s.Do($"click \"{button}\"\nwait 0.5");
+			foreach (string t in tags)
+				Assert.True(Session.Tagged(t).Length == (t == tag ? count : 0), button + ": " + t);
+		}
+	}
+
+	[Fact]
+	public void Job13_TextSelectionIsRefused()
+	{
+		using Session s = Session.Editor();
+		s.Import("sales.csv");
+		string o = s.Do($"click \"Region\"\nshift+click {Session.Cell("C5")}\nclick \"Chart\"\nwait 0.5");
+		Assert.Contains("Error while looking for data to chart", o);
+		Assert.Empty(Session.Tagged("Bar"));
+	}
+
+	[Fact]
+	public void Job14_SwapAxis()
+	{
+		using Session s = Session.Editor();
+		s.SalesChart();
+		Assert.Equal(2, Series());
+		s.Do("click \"Swap Axis\"\nwait 0.5");
+		Assert.False(GUITable.isVertical);
+		Assert.Equal(4, Series());
+		Assert.Equal(8, Session.Tagged("Bar").Length);
+		s.Do("menu Swap Axis\nwait 0.5");
+		Assert.True(GUITable.isVertical);
+		Assert.Equal(2, Series());
+	}
+
+	// The chart's series that hold pieces.
+	static int Series() => Enumerable.Range(0, GUIGraph.relations.length).Count(i => ((GraphsBulletRelation)GUIGraph.relations[i]).myObjects.length > 0);
+
+	[Fact]
+	public void Job15_BackgroundAndLight()
+	{
+		using Session s = Session.Editor();
+		s.SalesChart();
+		s.Do("click \"Bkg. Color\"\n1 0 0 1\nwait 1.5");
+		Assert.Equal(new Color(1, 0, 0, 1), Camera.main.backgroundColor);
+		Light light = Session.Find<Light>();
+		s.Do("click \"Light\"\nclick 834 182\n0 1 0 1\nwait 1.5\nclick \"OK\"");
+		Assert.Equal(new Color(0, 1, 0, 1), light.color);
+		Assert.False(Session.Shows("Intensity:"));
+		s.Do("click \"Light\"\nclick 834 182\n0 0 1 1\nclick \"Cancel\"");
+		Assert.Equal(new Color(0, 1, 0, 1), light.color);
+	}
+
+	[Fact]
+	public void Job16_FloorsAndReflectionMaps()
+	{
+		using Session s = Session.Editor();
+		s.SalesChart();
+		s.Do("click \"Floor\"\nwait 0.2");
+		Assert.Single(EngineHost.SceneObjects, o => o.name == "Shadows(Clone)");
+		s.Do("menu Reflections");
+		Assert.DoesNotContain(EngineHost.SceneObjects, o => o.name == "Shadows(Clone)");
+		Assert.Single(EngineHost.SceneObjects, o => o.name == "Reflections(Clone)");
+		Assert.Contains("[x] Reflections", s.Do("menus"));
+		s.Do("menu None");
+		Assert.DoesNotContain(EngineHost.SceneObjects, o => o.name.EndsWith("(Clone)") && o.tag == "Untagged");
+		s.Do("menu Map 2");
+		Assert.Contains("[x] Map 2", s.Do("menus"));
+		Assert.NotNull(Session.Tagged("Bar")[0].GetComponent<Renderer>().material.GetTexture("_Cube"));
+	}
+
+	[Fact]
+	public void Job17_NewTextAndTitles()
+	{
+		using Session s = Session.Editor();
+		s.SalesChart();
+		s.Do("click \"Titles\"\nwait 0.5");
+		Assert.Equal(new[] { "Q1", "Q2" }, Session.Tagged("TextField").Select(t => t.GetComponent<CCText>().Text));
+		Assert.Equal(2, Session.Tagged("Spheres").Length);
+		s.Do("click \"Titles\"\nwait 0.2");
+		Assert.Empty(Session.Tagged("TextField"));
+		Assert.Empty(Session.Tagged("Spheres"));
+		s.Do("click \"New Text\"\nwait 0.5");
+		Assert.Equal("Text", Session.Tagged("TextField").Single().GetComponent<CCText>().Text);
+	}
+
+	[Fact]
+	public void Job18_EditAndDragTexts()
+	{
+		using Session s = Session.Editor();
+		s.SalesChart();
+		s.Do("click \"Titles\"\nwait 0.5");
+		GameObject text = Session.Tagged("TextField")[0];
+		s.Do($"dblclick {Session.At(text)}");
+		Assert.True(Session.Shows("Edit Field"));
+		s.Do("click \"Q1\"\nkey backspace\nkey backspace\ntype Hello\nclick \"OK\"\nwait 0.3");
+		Assert.Equal("Hello", text.GetComponent<FieldController>().myText);
+		Assert.Equal("Hello", text.GetComponent<CCText>().Text);
+		Assert.False(Session.Shows("Edit Field"));
+		GameObject sphere = Session.Tagged("Spheres")[0];
+		Vector3 before = sphere.transform.position;
+		string[] at = Session.At(sphere).Split(' ');
+		s.Do($"drag {at[0]} {at[1]} {float.Parse(at[0]) + 100} {at[1]}\nwait 0.2");
+		Assert.True(sphere.transform.position.x > before.x + 0.5f);
+	}
+
+	[Fact]
+	public void Job19_MaterialsForAllSeries()
+	{
+		using Session s = Session.Editor();
+		s.SalesChart();
+		s.Do("click \"Metal\"");
+		Assert.True(Session.Shows("Metal Material Options"));
+		s.Do("click \"OK\"");
+		Assert.False(Session.Shows("Metal Material Options"));
+		Assert.All(Session.Tagged("Bar"), b => Assert.Equal("Metal", b.GetComponent<Renderer>().material.name));
+		s.Do("click \"Chrome\"\nclick \"Cancel\"");
+		Assert.All(Session.Tagged("Bar"), b => Assert.Equal("Metal", b.GetComponent<Renderer>().material.name));
+		s.Do("click \"Multiple\"");
+		Assert.True(Session.Shows("Single"));
+		Assert.Contains("[x] Single", s.Do("menus"));
+	}
+
+	[Fact]
+	public void Job20_OneSeriesProperties()
+	{
+		using Session s = Session.Editor();
+		s.SalesChart();
+		GameObject bar = Session.Tagged("Bar").OrderBy(b => b.transform.position.z).First();
+		GameObject back = Session.Tagged("Bar").OrderBy(b => b.transform.position.z).Last();
+		Color other = back.GetComponent<Renderer>().material.color;
+		s.Do($"dblclick {Session.At(bar)}");
+		Assert.True(Session.Shows("Properties"));
+		s.Do("click 552 349\n0 0 1 1\nclick \"OK\"");
+		Assert.False(Session.Shows("Properties"));
+		Assert.Equal(new Color(0, 0, 1, 1), bar.GetComponent<Renderer>().material.color);
+		Assert.Equal(other, back.GetComponent<Renderer>().material.color);
+	}
+
+	[Fact]
+	public void Job21_CameraKeysWheelAndDrag()
+	{
+		using Session s = Session.Editor();
+		s.SalesChart();
+		Vector3 start = Camera.main.transform.position;
+		float x = CameraControl.x;
+		s.Do("hold left 1");
+		Assert.InRange(CameraControl.x - x, 80, 100);
+		Assert.NotEqual(start, Camera.main.transform.position);
+		s.Do("hold a 1");
+		Assert.InRange(Camera.main.orthographicSize, 6.5f, 7);
+		s.Do("scroll 300 650 1");
+		Assert.True(Camera.main.orthographicSize < 6.5f);
+		x = CameraControl.x;
+		s.Do("drag 300 650 400 650");
+		Assert.True(CameraControl.x < x - 1);
+	}
+
+	[Fact]
+	public void Job22_AnimationsTest()
+	{
+		using Session s = Session.Editor();
+		s.SalesChart();
+		float x = CameraControl.x;
+		s.Do("click \"Around\"\nclick \"Test\"\nwait 1");
+		Assert.Contains("[x] Around", s.Do("menus"));
+		Assert.InRange(CameraControl.x - x, 60, 100);
+		s.Do("wait 5");
+		Assert.InRange(CameraControl.x - x, 355, 365);
+		Assert.Contains(GUI.Screen, r => r.Text == "Test" && r.Enabled);
+		s.Do("menu Forward Slow");
+		Assert.Contains(GUI.Screen, r => r.Kind == "Slider" && r.Value == "20");
+		Assert.Contains("[x] Forward Slow", s.Do("menus"));
+	}
+
+	[Fact]
+	public void Job23_ExportImage()
+	{
+		using Session s = Session.Editor();
+		s.SalesChart();
+		s.Do("click \"Exp. Image\"\nshot.jpg\nwait 0.5");
+		byte[] jpg = File.ReadAllBytes(s.InDir("shot.jpg"));
+		Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
+	}
+
+	[Fact]
+	public void Job24_ExportVideoWindows()
+	{
+		using Session s = Session.Editor();
+		s.SalesChart();
+		s.Do("click \"Around\"\nclick \"Exp. Video\"\nmovie.avi\nwait 12");
+		string[] record = File.ReadAllLines(s.InDir("movie.avi"));
+		Assert.Equal("fps 75", record[0]);
+		Assert.True(record.Count(l => l.StartsWith("frame ")) > 100);
+		Assert.False(GUITable.isRecording);
+	}
+
+	[Fact]
+	public void Job24_ExportVideoMac()
+	{
+		using Session s = Session.Editor(RuntimePlatform.OSXPlayer);
+		s.SalesChart();
+		s.Do("click \"Around\"\nclick \"Exp. Video\"\nmovie.mov\nwait 12");
+		string[] record = File.ReadAllLines(s.InDir("movie.mov"));
+		Assert.Equal("fps 30", record[0]);
+		Assert.True(record.Count(l => l.StartsWith("frame ")) > 50);
+		Assert.False(GUITable.isRecording);
+	}
+
+	[Fact]
+	public void Job25_WatermarkOnChartTab()
+	{
+		using Session s = Session.Editor();
+		Assert.False(Session.Shows("watermark"));
+		s.Do("click \"Chart\"");
+		Assert.True(Session.Shows("watermark"));
+	}
+
+	[Fact]
+	public void Job26_InstructionsScrollAndWindowedMode()
+	{
+		using Session s = Session.Editor();
+		s.Do("click \"Instructions\"\nwait 0.5");
+		Assert.Contains(GUI.Screen, r => r.Kind == "TextArea" && r.Text.Length > 500);
+		s.Do("scroll 512 384 -5");
+		Assert.Contains(GUI.Screen, r => r.Kind == "ScrollView" && r.Value != "0,0");
+		Assert.False(Session.Shows("Windowed Mode"));
+		Screen.SetResolution(1280, 1024, true);
+		s.Do("wait 0.1\nclick \"Windowed Mode\"");
+		Assert.False(Screen.fullScreen);
+		Assert.Equal((800, 600), (Screen.width, Screen.height));
+	}
+
+	[Fact]
+	public void Job27_AboutRefusesKeys()
+	{
+		using Session s = Session.Editor();
+		s.Do("click \"About\"\nwait 0.5\nclick 512 269\ntype user@example.com\nclick 512 339\ntype ABCDE-FGHIJ-KLMNO-PQRST-UVWXY-Z1234\nclick \"Unlock\"");
+		Assert.True(Session.Shows("Invalid Email or Key Code"));
+		Assert.False(Boo.Lang.Runtime.RuntimeServices.ToBool(GUIAbout.unlocked));
+		Assert.Contains("OpenURL: http", s.Do("click \"Buy Now\""));
+		Assert.Contains("OpenURL: mailto:", s.Do("click \"Email\""));
+		GUIAbout.unlocked = true;
+		s.Do("key cmd+l");
+		Assert.False(Boo.Lang.Runtime.RuntimeServices.ToBool(GUIAbout.unlocked));
+	}
+
+	[Fact]
+	public void Job28_QuitWithUnsavedChangesAsks()
+	{
+		using Session s = Session.Editor();
+		s.Do($"click {Session.Cell("A1")}\ntype 5\nkey return\nwait 1.5");
+		string o = s.Do("quit\nno");
+		Assert.Contains("without saving", o);
+		Assert.Contains("quit cancelled", o);
+		Assert.False(EngineHost.HasQuit);
+		s.Do("quit\nyes");
+		Assert.True(EngineHost.HasQuit);
 	}
 }
