@@ -264,6 +264,9 @@ public class Commands
 		KeyCode k = Code(parts[parts.Length - 1]);
 		Press(mods, true);
 		EngineHost.KeyDown(k);
+		uint mask = (mods.Contains(KeyCode.LeftCommand) ? 1048576u : 0) | (mods.Contains(KeyCode.LeftControl) ? 262144u : 0) | (mods.Contains(KeyCode.LeftShift) ? 131072u : 0);
+		if (mask != 0 && GUITable.dialogs != null)
+			GUITable.dialogs.PickKey(parts[parts.Length - 1].ToLowerInvariant(), mask);
 		if (seconds > 0)
 			Wait(seconds);
 		else
@@ -271,6 +274,8 @@ public class Commands
 		EngineHost.KeyUp(k);
 		EngineHost.RunFrame();
 		Press(mods, false);
+		if (GUITable.dialogs != null && GUITable.dialogs.PickPending)
+			TakePick();
 	}
 
 	// Move, then each click: down, a frame, up, a frame (two clicks lie one frame apart: a double click).
@@ -329,6 +334,12 @@ public class Commands
 		if (GUITable.dialogs == null)
 			throw new ArgumentException("no menus yet");
 		GUITable.dialogs.Pick(title);
+		TakePick();
+	}
+
+	// Frames until the program has taken the menu pick.
+	void TakePick()
+	{
 		float end = Time.time + 3;
 		while (GUITable.dialogs.PickPending && Time.time < end && !EngineHost.HasQuit)
 			EngineHost.RunFrame();

@@ -162,6 +162,17 @@ public class Jobs
 	}
 
 	[Fact]
+	public void Job08_MacMenuKeys()
+	{
+		using Session s = Session.Editor(RuntimePlatform.OSXPlayer);
+		s.Do("key cmd+i\n" + Session.Csv("sales.csv") + "\nkey cmd+shift+s\nfirst.3dc\nkey cmd+n");
+		Assert.True(File.Exists(s.InDir("first.3dc")));
+		Assert.Equal("", GUITable.cellData[201]);
+		s.Do("key cmd+o\nfirst.3dc\nwait 1");
+		Assert.Equal("15", GUITable.cellData[201]);
+	}
+
+	[Fact]
 	public void Job09_SavedChartOpensAgain()
 	{
 		using Session s = Session.Editor();

@@ -15,6 +15,8 @@ public class Dialogs
 		public string Title;
 		public bool Checked;
 		public bool HasSubmenu;
+		public string Key = "";
+		public uint Modifiers;
 		public List<Item> Items = new List<Item>();
 	}
 
@@ -60,7 +62,7 @@ public class Dialogs
 	{
 		Item parent = Find(menus, menu);
 		if (parent != null)
-			parent.Items.Add(new Item { Title = item, HasSubmenu = hasSubmenu });
+			parent.Items.Add(new Item { Title = item, HasSubmenu = hasSubmenu, Key = key, Modifiers = modifiers });
 	}
 
 	public void AddSubmenu(string menu, string parentItem, string item, string key, uint modifiers)
@@ -95,6 +97,19 @@ public class Dialogs
 			}
 		}
 		EngineHost.Out.WriteLine("error: no menu item \"" + title + "\"");
+	}
+
+	// The Mac menu bar runs the item whose key equivalent is pressed; on Windows the program polls its keys itself.
+	public void PickKey(string key, uint modifiers)
+	{
+		foreach (Item item in All(menus))
+		{
+			if (!isWindows && !item.HasSubmenu && item.Key == key && item.Modifiers == modifiers)
+			{
+				picks.Enqueue(item.Title);
+				return;
+			}
+		}
 	}
 
 	public bool PickPending
