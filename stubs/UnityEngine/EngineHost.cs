@@ -181,11 +181,7 @@ namespace UnityEngine
 
 		public static void KeyUp(KeyCode key)
 		{
-			inputQueue.Add(() =>
-			{
-				Input.held.Remove(key);
-				Input.up.Add(key);
-			});
+			inputQueue.Add(() => Input.held.Remove(key));
 		}
 
 		public static void TypeChar(char c)
@@ -228,7 +224,6 @@ namespace UnityEngine
 		static void ApplyInput()
 		{
 			Input.down.Clear();
-			Input.up.Clear();
 			Input.buttonsDown = new bool[3];
 			Input.buttonsUp = new bool[3];
 			Input.delta = Vector2.zero;

@@ -17,15 +17,11 @@ namespace UnityEngine
 		public Vector2 mousePosition;
 		// MouseDrag: movement since the last mouse event; ScrollWheel: (0, scrollDelta), positive scrolls the view down
 		public Vector2 delta;
-		public int button;
 		public KeyCode keyCode;
 		public char character;
 		public EventModifiers modifiers;
 
 		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
-		public bool shift { get { return (modifiers & EventModifiers.Shift) != 0; } }
-		public bool control { get { return (modifiers & EventModifiers.Control) != 0; } }
-		public bool command { get { return (modifiers & EventModifiers.Command) != 0; } }
 
 		public void Use()
 		{
@@ -73,7 +69,6 @@ namespace UnityEngine
 		public static Event HostMouse(EventType type, Vector2 guiPos, int button, float scrollDelta)
 		{
 			Event e = Make(type, guiPos);
-			e.button = button;
 			e.delta = type == EventType.ScrollWheel ? new Vector2(0, scrollDelta) : new Vector2(guiPos.x - last.x, guiPos.y - last.y);
 			last = guiPos;
 			return e;

@@ -15,7 +15,7 @@ namespace UnityEngine
 
 	public sealed class Input
 	{
-		internal static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		internal static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 		internal static bool[] buttons = new bool[3], buttonsDown = new bool[3], buttonsUp = new bool[3];
 		internal static Vector2 delta;
 		internal static float scroll;
@@ -60,10 +60,8 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 		public static bool GetKey(string name) => Match(held, name);
 		public static bool GetKeyDown(string name) => Match(down, name);
-		public static bool GetKeyUp(string name) => Match(up, name);
 		public static bool GetMouseButton(int button) => buttons[button];
 		public static bool GetMouseButtonDown(int button) => buttonsDown[button];
 		public static bool GetMouseButtonUp(int button) => buttonsUp[button];
@@ -86,7 +84,6 @@ namespace UnityEngine
 		{
 			held.Clear();
 			down.Clear();
-			up.Clear();
 			buttons = new bool[3];
 			buttonsDown = new bool[3];
 			buttonsUp = new bool[3];
