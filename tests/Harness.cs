@@ -150,6 +150,7 @@ public class Session : IDisposable
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable("WWW_HOST", null);
+		Environment.SetEnvironmentVariable("OPERATING_SYSTEM", null);
 		Environment.CurrentDirectory = cwd;
 		Application.dataPath = dataPath;
 		try
@@ -234,6 +235,7 @@ public class Web : IDisposable
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable("WWW_HOST", null);
+		Environment.SetEnvironmentVariable("OPERATING_SYSTEM", null);
 		listener.Close();
 	}
 }

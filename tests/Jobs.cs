@@ -23,11 +23,16 @@ public class Jobs
 	[Fact]
 	public void Job02_AppStoreQuitsWithoutReceipt()
 	{
-		// The real OS is no Mac OS X 10.6.6 or later, so Validator.Start quits before it looks for a receipt.
-		using Session s = new Session(RuntimePlatform.OSXPlayer, appStore: true);
-		s.Do("wait 3");
-		Assert.True(EngineHost.HasQuit);
-		Assert.NotEqual("Editor", Application.loadedLevelName);
+		// Before Mac OS X 10.6.6 Validator.Start quits at once; later, with no receipt, it quits with exit code 173.
+		foreach ((string os, int code) in new[] { ("Mac OS X 10.6.5", 0), ("Mac OS X 10.9.5", 173) })
+		{
+			System.Environment.SetEnvironmentVariable("OPERATING_SYSTEM", os);
+			using Session s = new Session(RuntimePlatform.OSXPlayer, appStore: true);
+			s.Do("wait 3");
+			Assert.True(EngineHost.HasQuit);
+			Assert.Equal(code, EngineHost.ExitCode);
+			Assert.NotEqual("Editor", Application.loadedLevelName);
+		}
 	}
 
 	[Fact]

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application, Screen, Time, SystemInfo, PlayerPrefs and Debug.
+// Stand-in for Unity's Application, Screen, Time, SystemInfo (the OPERATING_SYSTEM setting, else the real OS), PlayerPrefs and Debug.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -104,7 +104,8 @@ namespace UnityEngine
 
 	public sealed class SystemInfo
 	{
-		public static string operatingSystem => Environment.OSVersion.VersionString;
+		public static string operatingSystem => Environment.GetEnvironmentVariable("OPERATING_SYSTEM") is string s && s != ""
+			? s : Environment.OSVersion.VersionString;
 	}
 
 	public sealed class PlayerPrefs
