@@ -17,6 +17,8 @@ public static class Levels
 
 	public static void Register(bool appStore)
 	{
+		// an installed program has its data folder (where the update is written)
+		System.IO.Directory.CreateDirectory(Application.dataPath);
 		MakeArt();
 		MakePrefabs();
 		EngineHost.RegisterLevel("Intro", () => Intro(appStore));

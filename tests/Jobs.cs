@@ -38,14 +38,17 @@ public class Jobs
 	[Fact]
 	public void Job03_UpdateIsWrittenAndInstalled()
 	{
-		using Session s = new Session();
-		using Web server = new Web(web);
-		s.Until(() => Session.Shows("Update Installed"));
-		string written = Directory.GetFiles(s.Dir).Single(f => f.EndsWith("Data.zip"));
-		Assert.Equal(File.ReadAllBytes(Path.Combine(web, "Charts", "downloads", "WData.zip")), File.ReadAllBytes(written));
-		Assert.False(Session.Shows("Download"));
-		s.Do("wait 3");
-		Assert.Equal("Editor", Application.loadedLevelName);
+		// Both platforms write the update as Data/Data.zip in the program's folder (the data folder's parent).
+		foreach ((RuntimePlatform platform, string zip) in new[] { (RuntimePlatform.WindowsPlayer, "WData.zip"), (RuntimePlatform.OSXPlayer, "Data.zip") })
+		{
+			using Session s = new Session(platform);
+			using Web server = new Web(web);
+			s.Until(() => Session.Shows("Update Installed"));
+			Assert.Equal(File.ReadAllBytes(Path.Combine(web, "Charts", "downloads", zip)), File.ReadAllBytes(s.InDir("Data/Data.zip")));
+			Assert.False(Session.Shows("Download"));
+			s.Do("wait 3");
+			Assert.Equal("Editor", Application.loadedLevelName);
+		}
 	}
 
 	[Fact]

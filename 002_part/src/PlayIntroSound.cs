@@ -175,7 +175,7 @@ public class PlayIntroSound : MonoBehaviour {
 					}
 		
 					if (string.IsNullOrEmpty(wwwMac.error)){
-						System.IO.File.WriteAllBytes("Charts.app/Contents/Data.zip", wwwMac.bytes);
+						System.IO.File.WriteAllBytes(Application.dataPath + "/Data.zip", wwwMac.bytes);
 					} else {
 						print("Error");
 					}
@@ -199,9 +199,10 @@ public class PlayIntroSound : MonoBehaviour {
 		
 					if (string.IsNullOrEmpty(wwwWin.error)){
 						var readcurrentpath = Application.dataPath.Substring(0,Application.dataPath.Length-5);
-						readcurrentpath = readcurrentpath.Replace("/","\\");
+						var sep = System.IO.Path.DirectorySeparatorChar;
+						readcurrentpath = readcurrentpath.Replace('/',sep);
 					 
-						var filenamepath = readcurrentpath + "\\Data\\Data.zip";
+						var filenamepath = readcurrentpath + sep + "Data" + sep + "Data.zip";
 					
 						System.IO.File.WriteAllBytes(filenamepath, wwwWin.bytes);
 					} else {
