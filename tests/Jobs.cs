@@ -452,16 +452,19 @@ public class Jobs
 	[Fact]
 	public void Job26_InstructionsScrollAndWindowedMode()
 	{
-		using Session s = Session.Editor();
-		s.Do("click \"Instructions\"\nwait 0.5");
-		Assert.Contains(GUI.Screen, r => r.Kind == "TextArea" && r.Text.Length > 500);
-		s.Do("scroll 512 384 -5");
-		Assert.Contains(GUI.Screen, r => r.Kind == "ScrollView" && r.Value != "0,0");
-		Assert.False(Session.Shows("Windowed Mode"));
-		Screen.SetResolution(1280, 1024, true);
-		s.Do("wait 0.1\nclick \"Windowed Mode\"");
-		Assert.False(Screen.fullScreen);
-		Assert.Equal((800, 600), (Screen.width, Screen.height));
+		using (Session s = Session.Editor())
+		{
+			s.Do("click \"Instructions\"\nwait 0.5");
+			Assert.Contains(GUI.Screen, r => r.Kind == "TextArea" && r.Text.Length > 500);
+			s.Do("scroll 512 384 -5");
+			Assert.Contains(GUI.Screen, r => r.Kind == "ScrollView" && r.Value != "0,0");
+			Assert.False(Session.Shows("Windowed Mode"));
+		}
+		// The player started with --fullscreen offers Windowed Mode, which gives an 800 x 600 window.
+		using Session f = new Session();
+		System.Console.SetIn(new StringReader("wait 4\nclick \"Instructions\"\nwait 0.5\nclick \"Windowed Mode\""));
+		Assert.Equal(0, Program.Main(new[] { "--fullscreen" }));
+		Assert.Equal((800, 600, false), (Screen.width, Screen.height, Screen.fullScreen));
 	}
 
 	[Fact]
