@@ -77,7 +77,7 @@ public class Commands
 			{
 				case "screen":
 					foreach (GUIRecord r in GUI.Screen)
-						output.WriteLine((r.Kind + " " + Rect(r.Rect) + " \"" + r.Text + "\"" + (string.IsNullOrEmpty(r.Value) || r.Value == r.Text ? "" : " = " + r.Value) + (r.Enabled ? "" : " (disabled)")).Replace("\n", "\\n"));
+						output.WriteLine((r.Kind + " " + Rect(r.Rect) + " \"" + r.Text + "\"" + (string.IsNullOrEmpty(r.Value) || r.Value == r.Text ? "" : " = " + r.Value) + (string.IsNullOrEmpty(r.Style) ? "" : " style " + r.Style) + (r.Enabled ? "" : " (disabled)")).Replace("\n", "\\n"));
 					break;
 				case "scene":
 					Scene();

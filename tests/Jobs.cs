@@ -115,6 +115,7 @@ public class Jobs
 		s.Do($"click {Session.Cell("A1")}\nshift+click {Session.Cell("C4")}");
 		Assert.Equal((1, 3, 1, 4), (GUITable.firstCol, GUITable.lastCol, GUITable.firstRow, GUITable.lastRow));
 		Assert.Equal(12, GUITable.cellsSelected.Count(b => b));
+		Assert.Equal(12, s.Do("screen").Split('\n').Count(l => l.Contains(" style cellStyles2")));
 		Assert.False(GUITable.isCustomSelection);
 		s.Do($"ctrl+click {Session.Cell("E7")}\nctrl+click {Session.Cell("F9")}");
 		Assert.True(GUITable.isCustomSelection);

@@ -12,6 +12,7 @@ namespace UnityEngine
 		public string Text;
 		public string Value;
 		public bool Enabled;
+		public string Style;
 	}
 
 	public class GUI
@@ -137,11 +138,11 @@ namespace UnityEngine
 			return true;
 		}
 
-		static void Record(string kind, Rect a, string text, string value)
+		static void Record(string kind, Rect a, string text, string value, GUIStyle style = null)
 		{
 			Rect c = Cut(a, clip);
 			if (passType == EventType.Repaint && c.width > 0 && c.height > 0)
-				rec.Add(new GUIRecord { Kind = kind, Rect = c, Text = text, Value = value, Enabled = enabled });
+				rec.Add(new GUIRecord { Kind = kind, Rect = c, Text = text, Value = value, Enabled = enabled, Style = style?.name });
 		}
 
 		// As in Unity, a click counts on MouseUp inside the control that took the MouseDown (same kind and screen rect).
@@ -221,7 +222,7 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text, GUIStyle style)
 		{
-			Label(position, text);
+			Record("Label", Ctl(position), text, null, style);
 		}
 
 		public static void Label(Rect position, Texture image)
@@ -231,14 +232,14 @@ namespace UnityEngine
 
 		public static bool Button(Rect position, string text)
 		{
-			Rect a = Ctl(position);
-			Record("Button", a, text, null);
-			return Click(a, "B");
+			return Button(position, text, null);
 		}
 
 		public static bool Button(Rect position, string text, GUIStyle style)
 		{
-			return Button(position, text);
+			Rect a = Ctl(position);
+			Record("Button", a, text, null, style);
+			return Click(a, "B");
 		}
 
 		public static bool Button(Rect position, Texture image)
@@ -292,7 +293,7 @@ namespace UnityEngine
 			return value;
 		}
 
-		static string Text(Rect position, string text, int maxLength, bool multi)
+		static string Text(Rect position, string text, int maxLength, bool multi, GUIStyle style = null)
 		{
 			Rect a = Ctl(position);
 			string id = cur, s = text ?? "";
@@ -330,7 +331,7 @@ namespace UnityEngine
 					e.Use();
 				}
 			}
-			Record(multi ? "TextArea" : "TextField", a, s, s);
+			Record(multi ? "TextArea" : "TextField", a, s, s, style);
 			return s;
 		}
 
@@ -341,7 +342,7 @@ namespace UnityEngine
 
 		public static string TextField(Rect position, string text, GUIStyle style)
 		{
-			return Text(position, text, -1, false);
+			return Text(position, text, -1, false, style);
 		}
 
 		public static string TextField(Rect position, string text, int maxLength)
@@ -356,7 +357,7 @@ namespace UnityEngine
 
 		public static string TextArea(Rect position, string text, GUIStyle style)
 		{
-			return Text(position, text, -1, true);
+			return Text(position, text, -1, true, style);
 		}
 
 		public static void SetNextControlName(string name)
