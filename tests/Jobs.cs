@@ -487,9 +487,8 @@ public class Jobs
 	{
 		using Session s = Session.Editor();
 		s.Do($"click {Session.Cell("A1")}\ntype 5\nkey return\nwait 1.5");
-		string o = s.Do("quit\nno");
-		Assert.Contains("without saving", o);
-		Assert.Contains("quit cancelled", o);
+		foreach (string answer in new[] { "no", "cancel", "" })
+			Assert.Contains("without saving changes (yes/no):\n" + answer + "\nquit cancelled", s.Do("quit\n" + answer));
 		Assert.False(EngineHost.HasQuit);
 		s.Do("quit\nyes");
 		Assert.True(EngineHost.HasQuit);

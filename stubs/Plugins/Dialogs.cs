@@ -210,6 +210,6 @@ public class Dialogs
 			return 1;
 		}
 		string answer = Ask(text + " (yes/no):");
-		return answer != null && (answer.Equals("no", StringComparison.OrdinalIgnoreCase) || answer.Equals("n", StringComparison.OrdinalIgnoreCase)) ? 2 : 1;
+		return answer != null && (Cancelled(answer) || answer.Equals("no", StringComparison.OrdinalIgnoreCase) || answer.Equals("n", StringComparison.OrdinalIgnoreCase)) ? 2 : 1;
 	}
 }
