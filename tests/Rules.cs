@@ -43,6 +43,13 @@ public class SelectionRules
 	public void Pie_AcceptsOneColumnOfNumbers() => Assert.Equal((2, false), Chart("Pie", "PiePiece", "B2", "B3", false, named));
 
 	[Fact]
+	public void Pie_TakesTitlesAsNamesNotSlices()
+	{
+		Assert.Equal((2, false), Chart("Pie", "PiePiece", "A1", "B3", true, named));
+		Assert.Equal((2, false), Chart("Pie", "PiePiece", "A1", "C2", true, named));
+	}
+
+	[Fact]
 	public void Pie_RefusesText() => Assert.Equal((0, true), Chart("Pie", "PiePiece", "B1", "B3", false, named));
 
 	[Fact]

@@ -87,7 +87,7 @@ public class PieChart : MonoBehaviour {
             } else {
                 // isByRow means a single value column, so there is one slice per row.
                 if (isByRow) {
-                    i = GUITable.firstRow;
+                    i = (!GUITable.firstRowHasNames) ? GUITable.firstRow : GUITable.firstRow + 1;
                     while (i <= GUITable.lastRow) {
                         intPiece = (GameObject)Instantiate(piePiece, Vector3.zero, Quaternion.identity);
                         intPiece.transform.parent = myTransform;
@@ -110,7 +110,7 @@ public class PieChart : MonoBehaviour {
                         i ++;
                     }
                 } else {
-                    i = GUITable.firstCol;
+                    i = (!GUITable.firstColumnHasNames) ? GUITable.firstCol : GUITable.firstCol + 1;
                     while (i <= GUITable.lastCol) {
                         intPiece = (GameObject)Instantiate(piePiece, Vector3.zero, Quaternion.identity);
                         intPiece.transform.parent = myTransform;
