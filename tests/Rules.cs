@@ -238,6 +238,7 @@ public class MenuDispatch
 		string menus = s.Do("menus");
 		Assert.Contains("[x] Percentage Area", menus);
 		Assert.DoesNotContain("[x] Pie", menus);
+		Assert.DoesNotContain("[x] Bars", menus);
 	}
 
 	[Fact]

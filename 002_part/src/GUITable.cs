@@ -305,7 +305,7 @@ public class GUITable : MonoBehaviour
   	 		
   	 		++menuIndex;
   	 		
-  	 		selectedChart = barStyles[0];
+  	 		selectedChart = graphs2[0];
   	 		dialogs.AddMenu("Charts", "", "", 0, menuIndex);
   	 		dialogs.AddMenu("Charts", graphs2[0], "", 0, false);
   	 		Dialogs.CheckMenu(graphs2[0]);
