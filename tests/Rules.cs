@@ -112,6 +112,23 @@ public class Geometry
 		Assert.Equal(new[] { 40f, 160f, 360f }, slices.Select(p => p.endAngle));
 	}
 
+	// Stacked and percentage bars, first chart and after a swap: one series per title, each in its own colour.
+	[Fact]
+	public void StackedBarSeriesTakeTheirTitlesAndColours()
+	{
+		using Session s = Session.Editor();
+		Session.Table(",Name,A,B", ",x,1,2", ",y,3,4");
+		Session.Select("B1", "D3", true, true);
+		string Series(string commands)
+		{
+			s.Do(commands + "\nwait 0.5");
+			string names = string.Join(",", Enumerable.Range(0, GUIGraph.relations.length).Select(i => ((GraphsBulletRelation)GUIGraph.relations[i]).fieldName));
+			return names + " " + Session.Tagged("Bar").Select(b => b.GetComponent<Renderer>().material.color).Distinct().Count();
+		}
+		Assert.Equal(("A,B 2", "A,B 2"), (Series("menu Stacked Bars\nclick \"Chart\""), Series("menu Percentage Bars")));
+		Assert.Equal(("x,y 2", "x,y 2"), (Series("click \"Swap Axis\""), Series("menu Stacked Bars")));
+	}
+
 	[Fact]
 	public void LineVerticesSitAtTheValues()
 	{

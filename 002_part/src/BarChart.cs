@@ -258,14 +258,6 @@ public class BarChart : MonoBehaviour
 						{
 							indexZ = 0;
 							posZ = 0;
-							if (!(GUITable.firstRowHasNames))
-							{
-								tempStr = "Data-" + (((object)indexStr));
-								if (i != GUITable.firstCol || !(GUITable.firstColumnHasNames))
-								{
-									graphChart.AddGUIField(tempStr);
-								}
-							}
 							j = GUITable.firstRow;
 							while (j <= GUITable.lastRow)
 							{
@@ -277,7 +269,6 @@ public class BarChart : MonoBehaviour
 										indexX--;
 										break;
 									}
-									graphChart.AddGUIField(GUITable.cellData[GUITable.maxRows * (j - 1) + i - 1]);
 								}
 								else
 								{
@@ -286,6 +277,11 @@ public class BarChart : MonoBehaviour
 										indexStr--;
 										indexX--;
 										break;
+									}
+									// The first stack names each series before its first piece.
+									if (indexX == 0)
+									{
+										graphChart.AddGUIField(GUITable.firstColumnHasNames ? GUITable.cellData[GUITable.maxRows * (GUITable.firstCol - 1) + j - 1] : "Data-" + (((object)indexStr++)));
 									}
 									// Piece height is value / maxValue * 9 / the number of
 									// selected rows, header row included. For example, 4 rows give
@@ -321,14 +317,6 @@ public class BarChart : MonoBehaviour
 						{
 							indexZ = 0;
 							posZ = 0;
-							if (!(GUITable.firstColumnHasNames))
-							{
-								tempStr = "Data-" + (((object)indexStr));
-								if (i != GUITable.firstRow || !(GUITable.firstRowHasNames))
-								{
-									graphChart.AddGUIField(tempStr);
-								}
-							}
 							j = GUITable.firstCol;
 							while (j <= GUITable.lastCol)
 							{
@@ -340,7 +328,6 @@ public class BarChart : MonoBehaviour
 										indexX--;
 										break;
 									}
-									graphChart.AddGUIField(GUITable.cellData[GUITable.maxRows * (i - 1) + (j - 1)]);
 								}
 								else
 								{
@@ -349,6 +336,10 @@ public class BarChart : MonoBehaviour
 										indexStr--;
 										indexX--;
 										break;
+									}
+									if (indexX == 0)
+									{
+										graphChart.AddGUIField(GUITable.firstRowHasNames ? GUITable.cellData[GUITable.maxRows * (j - 1) + GUITable.firstRow - 1] : "Data-" + (((object)indexStr++)));
 									}
 									intBar = (GameObject)Instantiate(barRef, Vector3.zero, Quaternion.identity);
 									intBar.transform.parent = myTransform;
@@ -419,14 +410,6 @@ public class BarChart : MonoBehaviour
 						{
 							indexZ = 0;
 							posZ = 0;
-							if (!(GUITable.firstRowHasNames))
-							{
-								tempStr = "Data-" + (((object)indexStr));
-								if (i != GUITable.firstCol || !(GUITable.firstColumnHasNames))
-								{
-									graphChart.AddGUIField(tempStr);
-								}
-							}
 							j = GUITable.firstRow;
 							while (j <= GUITable.lastRow)
 							{
@@ -438,7 +421,6 @@ public class BarChart : MonoBehaviour
 										indexX--;
 										break;
 									}
-									graphChart.AddGUIField(GUITable.cellData[GUITable.maxRows * (j - 1) + i - 1]);
 								}
 								else
 								{
@@ -447,6 +429,10 @@ public class BarChart : MonoBehaviour
 										indexStr--;
 										indexX--;
 										break;
+									}
+									if (indexX == 0)
+									{
+										graphChart.AddGUIField(GUITable.firstColumnHasNames ? GUITable.cellData[GUITable.maxRows * (GUITable.firstCol - 1) + j - 1] : "Data-" + (((object)indexStr++)));
 									}
 									// Each piece is value / its column's total * 7, so every stack
 									// is 7 units tall. For example, 2, 3 and 5 give 1.4, 2.1 and
@@ -479,14 +465,6 @@ public class BarChart : MonoBehaviour
 						{
 							indexZ = 0;
 							posZ = 0;
-							if (!(GUITable.firstColumnHasNames))
-							{
-								tempStr = "Data-" + (((object)indexStr));
-								if (i != GUITable.firstRow || !(GUITable.firstRowHasNames))
-								{
-									graphChart.AddGUIField(tempStr);
-								}
-							}
 							j = GUITable.firstCol;
 							while (j <= GUITable.lastCol)
 							{
@@ -498,7 +476,6 @@ public class BarChart : MonoBehaviour
 										indexX--;
 										break;
 									}
-									graphChart.AddGUIField(GUITable.cellData[GUITable.maxRows * (i - 1) + (j - 1)]);
 								}
 								else
 								{
@@ -507,6 +484,10 @@ public class BarChart : MonoBehaviour
 										indexStr--;
 										indexX--;
 										break;
+									}
+									if (indexX == 0)
+									{
+										graphChart.AddGUIField(GUITable.firstRowHasNames ? GUITable.cellData[GUITable.maxRows * (j - 1) + GUITable.firstRow - 1] : "Data-" + (((object)indexStr++)));
 									}
 									intBar = (GameObject)Instantiate(barRef, Vector3.zero, Quaternion.identity);
 									intBar.transform.parent = myTransform;
