@@ -68,6 +68,24 @@ public class SelectionRules
 	public void Line_RefusesTextOutsideTitles() => Assert.Equal((0, true), Chart("Area", "LineDraw", "A1", "C3", false, named));
 
 	[Fact]
+	public void StackedAreas_DrawWithTitlesOnOneSideOrACustomSelection()
+	{
+		using Session s = Session.Editor();
+		Session.Table(named);
+		int Drawn(string commands)
+		{
+			s.Do(commands + "\nwait 0.5");
+			return Session.Tagged("LineDraw").Count(l => l.GetComponent<MeshFilter>().mesh != null);
+		}
+		Session.Select("A2", "C3", false, true);
+		Assert.Equal((2, 2), (Drawn("menu Stacked Area\nclick \"Chart\""), Drawn("menu Percentage Area")));
+		Session.Select("B1", "C3", true, false);
+		Assert.Equal((2, 2), (Drawn("click \"Swap Axis\""), Drawn("menu Stacked Area")));
+		s.Do($"click \"Data\"\nclick {Session.Cell("B2")}\nctrl+click {Session.Cell("C2")}\nctrl+click {Session.Cell("C3")}");
+		Assert.Equal((1, 1), (Drawn("click \"Chart\""), Drawn("menu Percentage Area")));
+	}
+
+	[Fact]
 	public void Line_RefusesAnEmptyCell() => Assert.Equal((0, true), Chart("Line", "LineDraw", "A1", "A3", false, "1", "", "3"));
 }
 

@@ -20,7 +20,6 @@ public class LineChart : MonoBehaviour
 	private string tempStr;
 	private bool imActive;
 	private bool isSelectionValid; // Style check
-	private bool hasRowNames;
 	private bool isVertical;
 	private int i;
 	private int indexStr;
@@ -348,7 +347,7 @@ public class LineChart : MonoBehaviour
 				intLine = (GameObject)Instantiate(refLine, Vector3.zero, Quaternion.identity);
 				// Make sure to adjust and validate selection so it is the same for all behaviors
 				intLine.transform.parent = myTransform;
-				intLine.GetComponent<LineDrawer>().StartCoroutine(intLine.GetComponent<LineDrawer>().DrawLine3D((float[])baseLine.ToBuiltin(typeof(float)), new float[0], maxValue, 0f)); // No old values or custom z required.
+				intLine.GetComponent<LineDrawer>().StartCoroutine(intLine.GetComponent<LineDrawer>().DrawLine3D((float[])baseLine.ToBuiltin(typeof(float)), new float[baseLine.length], maxValue, 0f)); // Stacks on zeros; no custom z required.
 				tempStr = "Data";
 				graphChart.AddGUIField (tempStr);
 				graphChart.AddObject (intLine);
@@ -390,7 +389,7 @@ public class LineChart : MonoBehaviour
 								// previous series. For example, maxValue 50, cell 10 and previous
 								// top 0.6 give 2*10/50+0.6 = 1.0. The result is already scaled, so
 								// DrawLine3D below gets a scale of 1.
-								baseLine.Add (2f*UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows*(i-1)+j-1])/maxValue+oldValues[j-GUITable.firstRow-(hasRowNames?1:0)]);						
+								baseLine.Add (2f*UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows*(i-1)+j-1])/maxValue+oldValues[j-GUITable.firstRow-(GUITable.firstRowHasNames?1:0)]);						
 							}
 						}
 						if (baseLine.length == 0) continue;
@@ -433,7 +432,7 @@ public class LineChart : MonoBehaviour
 							else
 							{
 								if (!GUITable.firstColumnHasNames && i == GUITable.firstRow && GUITable.firstRowHasNames) break;
-								baseLine.Add (2f*UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows*(j-1)+(i-1)])/maxValue+oldValues[j-GUITable.firstCol-(hasRowNames?1:0)]);						
+								baseLine.Add (2f*UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows*(j-1)+(i-1)])/maxValue+oldValues[j-GUITable.firstCol-(GUITable.firstColumnHasNames?1:0)]);						
 							}
 						}
 						if (baseLine.length == 0) continue;
@@ -467,7 +466,7 @@ public class LineChart : MonoBehaviour
 				intLine.transform.parent = myTransform;
 				tempStr = "Data";
 				graphChart.AddGUIField (tempStr);
-				intLine.GetComponent<LineDrawer>().StartCoroutine(intLine.GetComponent<LineDrawer>().DrawLine3D((float[])baseLine.ToBuiltin(typeof(float)), new float[0], maxValue, 0f)); // No old values or custom z required.
+				intLine.GetComponent<LineDrawer>().StartCoroutine(intLine.GetComponent<LineDrawer>().DrawLine3D((float[])baseLine.ToBuiltin(typeof(float)), new float[baseLine.length], maxValue, 0f)); // Stacks on zeros; no custom z required.
 				graphChart.AddObject (intLine);
 			}
 			else
@@ -505,7 +504,7 @@ public class LineChart : MonoBehaviour
 								// series and added to the stacked top, so the last series reaches
 								// 1 at every point. A point whose values sum to zero divides by
 								// zero and gives Infinity or NaN rather than an exception.
-								baseLine.Add (UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows*(i-1)+j-1])/totalValues[j-GUITable.firstRow]+oldValues[j-GUITable.firstRow-(hasRowNames?1:0)]);						
+								baseLine.Add (UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows*(i-1)+j-1])/totalValues[j-GUITable.firstRow]+oldValues[j-GUITable.firstRow-(GUITable.firstRowHasNames?1:0)]);						
 							}
 						}
 						if (baseLine.length == 0) continue;
@@ -546,7 +545,7 @@ public class LineChart : MonoBehaviour
 							else
 							{
 								if (!GUITable.firstColumnHasNames && i == GUITable.firstRow && GUITable.firstRowHasNames) break;
-								baseLine.Add (UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows*(j-1)+(i-1)])/totalValues[j-GUITable.firstCol]+oldValues[j-GUITable.firstCol-(hasRowNames?1:0)]);						
+								baseLine.Add (UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows*(j-1)+(i-1)])/totalValues[j-GUITable.firstCol]+oldValues[j-GUITable.firstCol-(GUITable.firstColumnHasNames?1:0)]);						
 							}
 						}
 						if (baseLine.length == 0) continue;
@@ -595,7 +594,6 @@ public class LineChart : MonoBehaviour
 		int j;
 		maxValue = 0;
 		isSelectionValid = true;
-		hasRowNames = false;
 		if (GUITable.isCustomSelection) // General style
 		{
 			// A custom selection is one series, so a single total is kept and maxValue is the
@@ -637,9 +635,6 @@ public class LineChart : MonoBehaviour
 							{
 								if ((i == GUITable.firstCol && GUITable.firstColumnHasNames)||(j == GUITable.firstRow && GUITable.firstRowHasNames))
 								{
-									// Set by any skipped header cell, row or column. BuildLines
-									// uses it to offset oldValues indexes.
-									hasRowNames = true;
 									continue;
 								}
 								isSelectionValid = false;
@@ -678,7 +673,6 @@ public class LineChart : MonoBehaviour
 							{
 								if ((j == GUITable.firstCol && GUITable.firstColumnHasNames)||(i == GUITable.firstRow && GUITable.firstRowHasNames))
 								{
-									hasRowNames = true;
 									continue; // This is a text
 								}
 								isSelectionValid = false;
