@@ -159,13 +159,13 @@ public class Jobs
 		using Session s = Session.Editor();
 		s.Do("key ctrl+i\n" + Session.Csv("sales.csv"));
 		Assert.Equal("15", GUITable.cellData[201]);
-		s.Do("key ctrl+s\nfirst.3dc\nkey ctrl+n");
+		// Ctrl+Shift+S asks once (Save As only); Ctrl+S on a selected cell saves it, not wipes it.
+		string o = s.Do($"key ctrl+shift+s\nfirst.3dc\nclick {Session.Cell("C2")}\nkey ctrl+s\nkey ctrl+n");
+		Assert.Single(o.Split('\n'), l => l.StartsWith("Save file"));
 		Assert.True(File.Exists(s.InDir("first.3dc")));
 		Assert.Equal("", GUITable.cellData[201]);
 		s.Do("key ctrl+o\nfirst.3dc\nwait 1");
 		Assert.Equal("15", GUITable.cellData[201]);
-		s.Do("key ctrl+shift+s\nsecond.3dc");
-		Assert.True(File.Exists(s.InDir("second.3dc")));
 		s.Do("key ctrl+q");
 		Assert.True(EngineHost.HasQuit);
 	}
@@ -174,7 +174,7 @@ public class Jobs
 	public void Job08_MacMenuKeys()
 	{
 		using Session s = Session.Editor(RuntimePlatform.OSXPlayer);
-		s.Do("key cmd+i\n" + Session.Csv("sales.csv") + "\nkey cmd+shift+s\nfirst.3dc\nkey cmd+n");
+		s.Do("key cmd+i\n" + Session.Csv("sales.csv") + $"\nclick {Session.Cell("C2")}\nkey cmd+shift+s\nfirst.3dc\nkey cmd+n");
 		Assert.True(File.Exists(s.InDir("first.3dc")));
 		Assert.Equal("", GUITable.cellData[201]);
 		s.Do("key cmd+o\nfirst.3dc\nwait 1");
@@ -208,7 +208,7 @@ public class Jobs
 		Assert.DoesNotContain("[x] 1024 x 768", menus);
 		s.Do("menu Custom");
 		Assert.True(Session.Shows("Custom Resolution"));
-		s.Do("click \"800\"\nkey backspace\nkey backspace\nkey backspace\ntype 900\nclick \"OK\"");
+		s.Do("click \"Cancel\"\nmenu Custom\nclick \"800\"\nkey backspace\nkey backspace\nkey backspace\ntype 900\nclick \"OK\"");
 		Assert.Equal((900, 600), (Screen.width, Screen.height));
 		Assert.False(Session.Shows("Custom Resolution"));
 	}
@@ -486,11 +486,12 @@ public class Jobs
 	public void Job28_QuitWithUnsavedChangesAsks()
 	{
 		using Session s = Session.Editor();
-		s.Do($"click {Session.Cell("A1")}\ntype 5\nkey return\nwait 1.5");
+		// A cancelled Save As leaves the changes unsaved.
+		s.Do($"click {Session.Cell("A1")}\ntype 5\nkey return\nwait 1.5\nmenu Save As\ncancel");
 		foreach (string answer in new[] { "no", "cancel", "" })
 			Assert.Contains("without saving changes (yes/no):\n" + answer + "\nquit cancelled", s.Do("quit\n" + answer));
 		Assert.False(EngineHost.HasQuit);
-		s.Do("quit\nyes");
+		Assert.DoesNotContain("without saving", s.Do("menu Save\nsaved.3dc\nquit"));
 		Assert.True(EngineHost.HasQuit);
 	}
 }

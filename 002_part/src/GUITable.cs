@@ -52,10 +52,10 @@ public class GUITable : MonoBehaviour
 	public static String strWidth = "600";	
 	
 	[System.NonSerialized]
-	public static String prevStrHeight = "800";
+	public static String prevStrHeight = "600";
 	
 	[System.NonSerialized]
-	public static String prevStrWidth = "600";		
+	public static String prevStrWidth = "800";		
 	
 	[System.NonSerialized]
 	public static int menuIndex = 0;
@@ -507,12 +507,10 @@ public class GUITable : MonoBehaviour
 				else if(action.Equals("Save"))
 				{
 					StartCoroutine(SaveFile(false));
-					isSaved = true;
 				}
 				else if(action.Equals("Save As"))
 				{
 					StartCoroutine(SaveFile(true));
-					isSaved = true;
 				}
 				else if(action.Equals("Exit"))
 					Application.Quit();
@@ -650,10 +648,9 @@ public class GUITable : MonoBehaviour
 				StartCoroutine(LoadFile(true));
 				
 			// Save (Ctrl + S)
-			if(Input.GetKeyDown(KeyCode.S))
+			if(Input.GetKeyDown(KeyCode.S) && !(Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift)))
 			{
 				StartCoroutine(SaveFile(false));
-				isSaved = true;
 			}
 			
 			// Save As (Ctrl + Shift + S)
@@ -661,7 +658,6 @@ public class GUITable : MonoBehaviour
 				if(Input.GetKeyDown(KeyCode.S))
 				{
 					StartCoroutine(SaveFile(true));
-					isSaved = true;
 				}
 			
 			// Exit (Ctrl + Q)
@@ -680,7 +676,7 @@ public class GUITable : MonoBehaviour
 	{
 		myEvent = Event.current;
 		
-		if(myEvent.isKey && focusedCell != String.Empty && validChar.Contains(myEvent.keyCode.ToString()))
+		if(myEvent.isKey && (myEvent.modifiers & (EventModifiers.Control | EventModifiers.Command)) == 0 && focusedCell != String.Empty && validChar.Contains(myEvent.keyCode.ToString()))
 		{
 			// The first key typed on a focused cell that is not already being edited wipes its old
 			// text, so typing replaces the value instead of appending to it.
@@ -1217,6 +1213,7 @@ public class GUITable : MonoBehaviour
 		camControl.SaveCameraData();
 		
 		savedFile.Save();
+		isSaved = true;
 		isSaving = false;
 	}
 	
@@ -1238,8 +1235,6 @@ public class GUITable : MonoBehaviour
 		graphChart.ResetGraph(true);
 		Camera.main.backgroundColor = startColor;
 	
-		// These defaults are the reverse of the field initializers ("800" is used here as the
-		// width).
 		strWidth = "800";
 		strHeight = "600";
 	}
