@@ -350,9 +350,14 @@ public class Jobs
 		Assert.All(Session.Tagged("Bar"), b => Assert.Equal("Metal", b.GetComponent<Renderer>().material.name));
 		s.Do("click \"Chrome\"\nclick \"Cancel\"");
 		Assert.All(Session.Tagged("Bar"), b => Assert.Equal("Metal", b.GetComponent<Renderer>().material.name));
+		// Glass's Opacity slider (0.1..1 over x 240..340) starts at the series' opacity, then reaches every series.
+		s.Do("click \"Glass\"");
+		Assert.All(Session.Tagged("Bar"), b => Assert.Equal(1, b.GetComponent<Renderer>().sharedMaterials[0].color.a));
+		s.Do("click 284 360\nclick \"OK\"");
+		Assert.All(Session.Tagged("Bar"), b => Assert.Equal(0.496f, b.GetComponent<Renderer>().material.color.a, 3));
 		s.Do("click \"Multiple\"");
 		Assert.True(Session.Shows("Single"));
-		Assert.Contains("[x] Single", s.Do("menus"));
+		Assert.Contains("[x] Multiple", s.Do("menus"));
 	}
 
 	[Fact]
@@ -369,6 +374,12 @@ public class Jobs
 		Assert.False(Session.Shows("Properties"));
 		Assert.Equal(new Color(0, 0, 1, 1), bar.GetComponent<Renderer>().material.color);
 		Assert.Equal(other, back.GetComponent<Renderer>().material.color);
+		// Pie slice height (slider 1..2 over x 502..602): OK keeps 1.5; a cancelled 1.99 stays cancelled.
+		Session.Select("B2", "B5");
+		s.Do("click \"Pie\"\nwait 1");
+		string slice = Session.At(Session.Tagged("PiePiece")[0]);
+		s.Do($"dblclick {slice}\nclick 552 406\nclick \"OK\"\ndblclick {slice}\nclick 601 406\nclick \"Cancel\"\nclick \"Bars\"\nclick \"Pie\"\nwait 1");
+		Assert.Equal(1.5f, Session.Tagged("PiePiece").Max(p => p.GetComponent<PiePiece>().scaleY));
 	}
 
 	[Fact]

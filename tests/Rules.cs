@@ -194,6 +194,9 @@ public class RoundTrip
 		Assert.All(Session.Tagged("Bar"), b => Assert.Equal("Metal", b.GetComponent<Renderer>().material.name));
 		Assert.Equal(colours, Session.Tagged("Bar").Select(b => b.GetComponent<Renderer>().material.color));
 		Assert.Contains("[x] Metal", s.Do("menus"));
+		s.Do("click \"Multiple\"");
+		SaveNewOpen(s);
+		Assert.Contains("[x] Multiple", s.Do("menus"));
 	}
 
 	[Fact]

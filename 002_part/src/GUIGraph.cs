@@ -303,14 +303,14 @@ public class GUIGraph : MonoBehaviour
 				GUI.Label(new Rect(10, 5, 100, 30), "Materials");
 				// The mode toggle is locked while the apply-to-all window is open.
 				GUI.enabled = !showAllMaterialWindow;
-				// Switching to Single ticks "Single" in the menu in place of the chosen material,
+				// Switching to Multiple ticks "Multiple" in the menu in place of the chosen material,
 				// so both menus stay in step.
 				if (GUI.Button(new Rect(10, 30, 100, 30), !editAllMaterials ? "Single" : "Multiple", verticalStyles[3])) {
 					editAllMaterials = !editAllMaterials;
 					if (!editAllMaterials) {
 						Dialogs.CheckMenu(selectedMaterial);
-						Dialogs.CheckMenu("Single");
-						selectedMaterial = "Single";
+						Dialogs.CheckMenu("Multiple");
+						selectedMaterial = "Multiple";
 					}
 				}
 				GUI.enabled = editAllMaterials && !showAllMaterialWindow;
@@ -376,6 +376,12 @@ public class GUIGraph : MonoBehaviour
 			GetRelation(j).groupMaterial.SetFloat("_Metalics", matMetallics);
 			GetRelation(j).groupMaterial2.SetFloat("_Shininess", 3.0f - matShininess);
 			GetRelation(j).groupMaterial2.SetFloat("_Metalics", matMetallics);
+			if (materialInfoList[materialIndex].changeColorAlpha) {
+				Color tempColor = GetRelation(j).groupMaterial.color;
+				tempColor.a = matAlpha;
+				GetRelation(j).groupMaterial.color = tempColor;
+				GetRelation(j).groupMaterial2.color = tempColor;
+			}
 			// Materials flagged changeReflection2 take the reflection slider as _FrezPow; all
 			// others take it as _Reflection.
 			if (materialInfoList[materialIndex].changeReflection2) {
@@ -491,6 +497,7 @@ public class GUIGraph : MonoBehaviour
 			materialIndex = -1;
 			if (GUITable.graphType == 1) {
 				piePiece.StartCoroutine(piePiece.ChangeHeight(piePiece.origScale));
+				GetRelation(currIndex).pieceHeight = piePiece.origScale;
 			}
 		}
 		GUI.DragWindow();
@@ -602,7 +609,6 @@ public class GUIGraph : MonoBehaviour
 				materialIndex = -1;
 				if (GUITable.graphType == 1) {
 					piePiece.StartCoroutine(piePiece.ChangeHeight(piePiece.origScale));
-					// Unlike ColorWindowFunction, Cancel here also resets the stored pieceHeight.
 					GetRelation(currIndex).pieceHeight = piePiece.origScale;
 				}
 			}
@@ -1233,6 +1239,7 @@ public class GUIGraph : MonoBehaviour
 				break;
 			}
 		matShininess = 3f - GetRelation(relIndex).groupMaterial.GetFloat("_Shininess");
+		matAlpha = GetRelation(relIndex).groupMaterial.color.a;
 		if (materialInfoList[materialIndex].changeReflection2) matReflection = GetRelation(relIndex).groupMaterial.GetFloat("_FrezPow");
 		else matReflection = GetRelation(relIndex).groupMaterial.GetFloat("_Reflection");
 		matMetallics = GetRelation(relIndex).groupMaterial.GetFloat("_Metalics");
@@ -1528,10 +1535,10 @@ public class GUIGraph : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator LoadFromFile () {
 		editAllMaterials = GUITable.savedFile.isMultipleMaterial;
-		if (!editAllMaterials && !selectedMaterial.Equals("Single")) {
+		if (!editAllMaterials && !selectedMaterial.Equals("Multiple")) {
 			Dialogs.CheckMenu(selectedMaterial);
-			Dialogs.CheckMenu("Single");
-			selectedMaterial = "Single";
+			Dialogs.CheckMenu("Multiple");
+			selectedMaterial = "Multiple";
 		}
 		Camera.main.backgroundColor = new Color(GUITable.savedFile.backGroundColor[0], GUITable.savedFile.backGroundColor[1],
 							  			   GUITable.savedFile.backGroundColor[2], GUITable.savedFile.backGroundColor[3]);
