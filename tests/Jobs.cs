@@ -416,6 +416,14 @@ public class Jobs
 		s.Do("menu Forward Slow");
 		Assert.Contains(GUI.Screen, r => r.Kind == "Slider" && r.Value == "20");
 		Assert.Contains("[x] Forward Slow", s.Do("menus"));
+		// At a reverse speed each of the other animations ends too.
+		s.Do("menu Reverse Fast\nclick \"Around\"");
+		foreach (string motion in new[] { "Oscillation", "Panning", "Zoom" })
+		{
+			s.Do($"click \"{motion}\"\nclick \"Test\"\nwait 6");
+			Assert.Contains(GUI.Screen, r => r.Text == "Test" && r.Enabled);
+			s.Do($"click \"{motion}\"");
+		}
 	}
 
 	[Fact]

@@ -277,13 +277,13 @@ public class CameraControl : UnityEngine.MonoBehaviour {
             this.StartCoroutine_Auto(this.EndMotion());
         // Requires more than 200° of phase (past half a cycle) and the camera back within 2 units
         // of its start before ending.
-        if (this.isMotion2Enabled && (double)(UnityEngine.Time.time - this.offsetTime2) * this.motionSpeed > 200.0 && (double)UnityEngine.Vector3.Distance(this.myTransform.localPosition, this.origPos) < 2.0)
+        if (this.isMotion2Enabled && (double)UnityEngine.Mathf.Abs((UnityEngine.Time.time - this.offsetTime2) * this.motionSpeed) > 200.0 && (double)UnityEngine.Vector3.Distance(this.myTransform.localPosition, this.origPos) < 2.0)
             this.StartCoroutine_Auto(this.EndMotion());
-        if (this.isMotion3Enabled && (double)(UnityEngine.Time.time - this.offsetTime3) * this.motionSpeed > 200.0 && (double)UnityEngine.Vector3.Distance(this.myTransform.localPosition, this.origPos) < 2.0)
+        if (this.isMotion3Enabled && (double)UnityEngine.Mathf.Abs((UnityEngine.Time.time - this.offsetTime3) * this.motionSpeed) > 200.0 && (double)UnityEngine.Vector3.Distance(this.myTransform.localPosition, this.origPos) < 2.0)
             this.StartCoroutine_Auto(this.EndMotion());
         // Zoom ends after more than one full 360° cycle once the distance is back within 1 of its
         // base.
-        if (this.isMotion4Enabled && (double)((UnityEngine.Time.time - this.offsetTime4) * this.motionSpeed) / 360.0 > 1.0 && (double)UnityEngine.Mathf.Abs(this.distance - this.baseDistance) < 1.0)
+        if (this.isMotion4Enabled && (double)UnityEngine.Mathf.Abs((UnityEngine.Time.time - this.offsetTime4) * this.motionSpeed) / 360.0 > 1.0 && (double)UnityEngine.Mathf.Abs(this.distance - this.baseDistance) < 1.0)
             this.StartCoroutine_Auto(this.EndMotion());
     }
     /// <summary>
