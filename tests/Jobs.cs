@@ -453,11 +453,13 @@ public class Jobs
 	{
 		using Session s = Session.Editor(RuntimePlatform.OSXPlayer);
 		s.SalesChart();
-		s.Do("click \"Around\"\nclick \"Exp. Video\"\nmovie.mov\nwait 12");
+		// Back from another screen the capture still works, and leaving the Editor again is clean.
+		s.Do("click \"Instructions\"\nwait 0.5\nclick \"Chart\"\nwait 1\nclick \"Around\"\nclick \"Exp. Video\"\nmovie.mov\nwait 12");
 		string[] record = File.ReadAllLines(s.InDir("movie.mov"));
 		Assert.Equal("fps 30", record[0]);
 		Assert.True(record.Count(l => l.StartsWith("frame ")) > 50);
 		Assert.False(GUITable.isRecording);
+		Assert.DoesNotContain("Exception", s.Do("click \"Instructions\"\nwait 0.5"));
 	}
 
 	[Fact]

@@ -170,6 +170,7 @@ public partial class CaptureConnection
 		endCallbackHandle.Free();
 		resolutionCallbackHandle.Free();
 		CleanUp();
+		_self = null;
 	}
 
 }
