@@ -1528,10 +1528,11 @@ public class GUIGraph : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Restores a saved scene. It sets selectedOption to 1 and waits 0.5 s, so the graph can be
-	/// rebuilt with the saved series and the floor can survive ResetGraph. The materials are then
-	/// applied only if the series count matches; otherwise selectedOption goes back to 0 and the
-	/// materials and texts are not loaded.
+	/// Restores a saved scene. It sets selectedOption to 0 for a frame, so a chart already shown
+	/// is torn down, then to 1 and waits 0.5 s, so the graph can be rebuilt with the saved series
+	/// and the floor can survive ResetGraph. The materials are then applied only if the series
+	/// count matches; otherwise selectedOption goes back to 0 and the materials and texts are not
+	/// loaded.
 	/// </summary>
 	public virtual IEnumerator LoadFromFile () {
 		editAllMaterials = GUITable.savedFile.isMultipleMaterial;
@@ -1555,6 +1556,8 @@ public class GUIGraph : MonoBehaviour
 		ChangePlane();
 		ObjMaterial[] tempMatList = GUITable.savedFile.GetMaterialsArray();
 		if (tempMatList.Length > 0) {
+			GUITable.selectedOption = 0;
+			yield return null;
 			GUITable.selectedOption = 1;
 			yield return new WaitForSeconds(0.5f);
 			if (tempMatList.Length != relations.length) GUITable.selectedOption = 0;

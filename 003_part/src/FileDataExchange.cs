@@ -49,9 +49,12 @@ public class GraphFile {
 	/// Each output line holds one column: celldata is indexed column-major as i * rows + j. For
 	/// example, with rows = 2 and columns = 3, line 0 is cells 0,1, line 1 is cells 2,3 and line 2
 	/// is cells 4,5. No trailing newline is added, because Save writes one before END_TABLE.
+	/// It starts a new save, so the materials and texts of an earlier save or load are dropped.
 	/// </summary>
 	public void SetData(string[] celldata, int rows, int columns) {
 		StringBuilder sb = new StringBuilder();
+		materials.Clear();
+		texts.Clear();
 		
 		for (int i = 0; i < columns; i++) {
 			for (int j = 0; j < rows; j++) {
