@@ -188,16 +188,27 @@ public class RoundTrip
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
-		s.Do("click \"Metal\"\nclick \"OK\"");
-		Color[] colours = Session.Tagged("Bar").Select(b => b.GetComponent<Renderer>().material.color).ToArray();
+		s.Do("click \"Chrome\"\nclick \"OK\"\nmenu Map 1");
+		Color[] colours = Colours("color"), specular = Colours("_SpecColor");
 		SaveNewOpen(s);
-		Assert.All(Session.Tagged("Bar"), b => Assert.Equal("Metal", b.GetComponent<Renderer>().material.name));
-		Assert.Equal(colours, Session.Tagged("Bar").Select(b => b.GetComponent<Renderer>().material.color));
-		Assert.Contains("[x] Metal", s.Do("menus"));
+		Assert.All(Session.Tagged("Bar"), b => Assert.Equal("Chrome", b.GetComponent<Renderer>().material.name));
+		Assert.Equal(colours, Colours("color"));
+		Assert.Equal(specular, Colours("_SpecColor"));
+		Assert.Equal("Sky", Session.Tagged("Bar")[0].GetComponent<Renderer>().material.GetTexture("_Cube").name);
+		string menus = s.Do("menus");
+		Assert.Contains("[x] Chrome", menus);
+		Assert.Contains("[x] Map 1", menus);
+		// Saved a second time, then opened while the Chart tab shows the chart.
+		s.Do("menu Save\nmenu Open\nchart.3dc\nwait 1.5");
+		Assert.Equal(2, File.ReadAllLines(s.InDir("chart.3dc")).Count(l => l.Contains("*NONE")));
+		Assert.Equal(1, GUITable.selectedOption);
+		Assert.Equal(colours, Colours("color"));
 		s.Do("click \"Multiple\"");
 		SaveNewOpen(s);
 		Assert.Contains("[x] Multiple", s.Do("menus"));
 	}
+
+	static Color[] Colours(string name) => Session.Tagged("Bar").Select(b => b.GetComponent<Renderer>().material.GetColor(name)).ToArray();
 
 	[Fact]
 	public void TextsComeBack()

@@ -1451,19 +1451,16 @@ public class GUIGraph : MonoBehaviour
 
 	/// <summary>
 	/// Moves to the next reflection map and applies it to every series whose material uses
-	/// cubemaps. The menu tick is set before the index wraps, so the label number is one more than
-	/// the array index used (Map 1 is element 0).
+	/// cubemaps.
 	/// </summary>
 	public virtual void ChangeCubemaps () {
 		++cubemapIndex;
-		if (!selectedCubemapStr.Equals("Map " + cubemapIndex)) {
+		if (cubemapIndex >= cubemapList.Length) cubemapIndex = 0;
+		if (!selectedCubemapStr.Equals("Map " + (cubemapIndex + 1))) {
 			Dialogs.CheckMenu(selectedCubemapStr);
-			selectedCubemapStr = "Map " + cubemapIndex;
+			selectedCubemapStr = "Map " + (cubemapIndex + 1);
 			Dialogs.CheckMenu(selectedCubemapStr);
 		}
-		// For example, with 3 maps: 0 -> 1 (Map 2), 1 -> 2 (Map 3), 2 -> 3, which wraps to 0 (Map
-		// 1). If the old index is already 0, the label becomes "Map 1" while element 1 is used.
-		if (cubemapIndex >= cubemapList.Length) cubemapIndex = 0;
 		j = 0;
 		for (; j < relations.length; j++)
 			if (materialInfoList[GetRelation(j).matIndex].changeCubemap) {
@@ -1577,13 +1574,11 @@ public class GUIGraph : MonoBehaviour
 					}   
 					GetRelation(matPos).groupMaterial = new Material(materialList[tempMatList[matPos].materialIndex]);
 					GetRelation(matPos).groupMaterial.color = new Color(tempMatList[matPos].color[0], tempMatList[matPos].color[1], tempMatList[matPos].color[2], tempMatList[matPos].color[3]);
-					// The saved main colour is also used as the specular colour, but the specular
-					// colour that SaveGraphData stores is not applied here.
-					GetRelation(matPos).groupMaterial.SetColor("_SpecColor", new Color(tempMatList[matPos].color[0], tempMatList[matPos].color[1], tempMatList[matPos].color[2], tempMatList[matPos].color[3]));
+					GetRelation(matPos).groupMaterial.SetColor("_SpecColor", new Color(tempMatList[matPos].specColor[0], tempMatList[matPos].specColor[1], tempMatList[matPos].specColor[2], tempMatList[matPos].specColor[3]));
 					GetRelation(matPos).groupMaterial.SetFloat("_Shininess", tempMatList[matPos].shininess);
 					GetRelation(matPos).groupMaterial2 = new Material(materialList2[tempMatList[matPos].materialIndex]);
 					GetRelation(matPos).groupMaterial2.color = new Color(tempMatList[matPos].color[0], tempMatList[matPos].color[1], tempMatList[matPos].color[2], tempMatList[matPos].color[3]);
-					GetRelation(matPos).groupMaterial2.SetColor("_SpecColor", new Color(tempMatList[matPos].color[0], tempMatList[matPos].color[1], tempMatList[matPos].color[2], tempMatList[matPos].color[3]));
+					GetRelation(matPos).groupMaterial2.SetColor("_SpecColor", new Color(tempMatList[matPos].specColor[0], tempMatList[matPos].specColor[1], tempMatList[matPos].specColor[2], tempMatList[matPos].specColor[3]));
 					GetRelation(matPos).groupMaterial2.SetFloat("_Shininess", tempMatList[matPos].shininess);
 					if (materialInfoList[tempMatList[matPos].materialIndex].changeTiling) {
 						if (GetRelation(matPos).groupMaterial.HasProperty("_MainTex")) {
@@ -1780,11 +1775,8 @@ public class GUIGraph : MonoBehaviour
 		}
 		k = 1;
 		while (k <= cubemapList.Length) {
-			// "Map k" selects array element k-1. ChangeCubemaps is expected to advance to that
-			// map, but it first adds one, so element k is applied when it exists (with wrap at the
-			// end).
 			if (menuValue.Equals("Map " + k)) {
-				cubemapIndex = k - 1;
+				cubemapIndex = k - 2;
 				ChangeCubemaps();
 				return true;
 			}
