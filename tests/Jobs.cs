@@ -186,15 +186,18 @@ public class Jobs
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
-		s.Do("click \"Line\"\nwait 0.5\nmenu Save As\nchart.3dc\nclick \"Data\"\nmenu New");
+		s.Do("click \"Stacked Area\"\nwait 0.5\nmenu Save As\nchart.3dc\nclick \"Data\"\nmenu New\nmenu Bars");
 		Assert.Equal("", GUITable.cellData[0]);
 		s.Do("menu Open\nchart.3dc\nwait 1");
 		Assert.Equal("Region", GUITable.cellData[0]);
 		Assert.Equal((1, 3, 1, 5), (GUITable.firstCol, GUITable.lastCol, GUITable.firstRow, GUITable.lastRow));
 		Assert.True(GUITable.firstRowHasNames && GUITable.firstColumnHasNames);
-		Assert.Equal(2, GUITable.graphType);
+		Assert.Equal((3, 1), (GUITable.graphType, GUITable.graphStyle));
 		Assert.Equal(1, GUITable.selectedOption);
 		Assert.Equal(2, Session.Tagged("LineDraw").Length);
+		// A file cut before its last field line is refused, not read past its end.
+		File.WriteAllText(s.InDir("short.3dc"), string.Join("\n", File.ReadAllLines(s.InDir("chart.3dc")).Take(34)));
+		Assert.DoesNotContain("Exception", s.Do("menu Open\nshort.3dc\nwait 1"));
 	}
 
 	[Fact]

@@ -117,6 +117,7 @@ public class GraphFile {
 			sw.WriteLine(camD);
 			sw.WriteLine(cameraSpeed);
 			sw.WriteLine(animationData);
+			sw.WriteLine(graphStyle);
 			sw.WriteLine("MAT_DATA");
 			for (int i = 0; i < materials.Count; i++) {
 				sw.WriteLine(materials[i].name + "*" + materials[i].materialIndex + "*" + materials[i].color[0] + "+" + materials[i].color[1] + "+" + materials[i].color[2] + "+" + materials[i].color[3] + "*" + materials[i].specColor[0] + "+" + materials[i].specColor[1] + "+" + materials[i].specColor[2] + "+" + materials[i].specColor[3] + "*" + materials[i].shininess + "*" + materials[i].reflection + "*" + materials[i].metallics + "*" + materials[i].tiling + "*" + materials[i].spherePos);
@@ -150,7 +151,7 @@ public class GraphFile {
 		string fileAllData = File.ReadAllText(fileName);
 		string[] fileDataLines = fileAllData.Split('\n');
 		string[] strData = null;
-		loadSuccessful = (fileDataLines.Length >= 25);
+		loadSuccessful = (fileDataLines.Length >= 35);
 		
 		if (!loadSuccessful) return;
 		
@@ -185,7 +186,8 @@ public class GraphFile {
 		camD = float.Parse(fileDataLines[31]);
 		cameraSpeed = float.Parse(fileDataLines[32]);
 		animationData = int.Parse(fileDataLines[33]);
-		int j = 34;
+		graphStyle = int.Parse(fileDataLines[34]);
+		int j = 35;
 		// This test comes first because "END_MAT_DATA" also contains "MAT_DATA". Any other line
 		// containing MAT_DATA, including a material whose name contains it, is skipped as the
 		// header.
