@@ -215,13 +215,23 @@ public class RoundTrip
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
-		s.Do("click \"New Text\"\nwait 0.5");
-		Vector3 at = Session.Tagged("TextField").Single().transform.localPosition;
+		s.Do("click \"Titles\"\nwait 0.5\nclick \"New Text\"\nwait 0.5\nhold a 0.5");
+		FieldController field = Text().GetComponent<FieldController>();
+		Color red = new Color(0.9f, 0.1f, 0.1f, 1);
+		(field.fontColor, field.fontIndex, field.fontStyle, field.fontSize) = (red, 1, 1, 15);
+		string[] at = Placed();
 		SaveNewOpen(s);
-		GameObject text = Session.Tagged("TextField").Single();
-		Assert.Equal("Text", text.GetComponent<CCText>().Text);
-		Assert.Equal(at, text.transform.localPosition);
+		Assert.Equal(at, Placed());
+		field = Text().GetComponent<FieldController>();
+		Assert.Equal((red, 1, 1, 15), (field.fontColor, field.fontIndex, field.fontStyle, field.fontSize));
+		Assert.Equal(red, Text().GetComponent<CCText>().Color);
 	}
+
+	static GameObject Text() => Session.Tagged("TextField").Single(t => t.GetComponent<CCText>().Text == "Text");
+
+	// Where the texts and legend spheres are anchored on the screen, to the pixel.
+	static string[] Placed() => Session.Tagged("TextField").Concat(Session.Tagged("Spheres"))
+		.Select(o => Camera.main.WorldToScreenPoint(o.transform.position)).Select(p => $"{p.x:F0} {p.y:F0}").Order().ToArray();
 
 	[Fact]
 	public void BackgroundAndLightComeBack()

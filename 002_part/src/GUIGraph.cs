@@ -1519,7 +1519,7 @@ public class GUIGraph : MonoBehaviour
 		k = 0;
 		for (; k < textToDelete.Length; k++) {
 			tempField = textToDelete[k].GetComponent(typeof(FieldController)) as FieldController;
-			GUITable.savedFile.AddTextData(textToDelete[k].transform.localPosition, tempField.myText,
+			GUITable.savedFile.AddTextData(Vector3.Scale(textToDelete[k].transform.localPosition, new Vector3(1/(Camera.main.orthographicSize*0.2f), 1/(Camera.main.orthographicSize*0.2f), 1)), tempField.myText,
 										   tempField.fontColor, tempField.fontIndex, tempField.fontStyle, tempField.fontSize);
 		}
 	}
@@ -1633,6 +1633,8 @@ public class GUIGraph : MonoBehaviour
 					textObj.transform.localPosition = new Vector3(UnityScript.Lang.UnityBuiltins.parseFloat(posArr[0]), UnityScript.Lang.UnityBuiltins.parseFloat(posArr[1]), UnityScript.Lang.UnityBuiltins.parseFloat(posArr[2]));
 					textObj.transform.localRotation = Quaternion.identity;
 					textField = textObj.GetComponent(typeof(FieldController)) as FieldController;
+					// One frame lets the field's Start put its defaults before the saved ones.
+					yield return null;
 					textField.StartCoroutine(textField.SetText(tempTextArr[matPos].text, 0));
 					textField.fontColor = new Color(tempTextArr[matPos].color[0], tempTextArr[matPos].color[1], tempTextArr[matPos].color[2], tempTextArr[matPos].color[3]);
 					textField.fontIndex = tempTextArr[matPos].fontIndex;

@@ -263,8 +263,9 @@ public class ObjMaterial {
 		this.color = new float[] {color.r, color.g, color.b, color.a};
 		this.specColor = new float[] { specColor.r, specColor.g, specColor.b, specColor.a };
 		// The sphere position is stored as "x+y+z" text, or as NO_SPHERE when no sphere is given.
-		// It is kept as a string and never parsed here.
-		this.spherePos = (sphere == null) ? NO_SPHERE : (sphere.transform.localPosition.x + "+" + sphere.transform.localPosition.y + "+" + sphere.transform.localPosition.z);
+		// It is kept as a string and never parsed here. x and y are stored unzoomed, as
+		// SphereControl keeps them.
+		this.spherePos = (sphere == null) ? NO_SPHERE : (sphere.transform.localPosition.x / (Camera.main.orthographicSize*0.2f) + "+" + sphere.transform.localPosition.y / (Camera.main.orthographicSize*0.2f) + "+" + sphere.transform.localPosition.z);
 	}
 	
 	/// <summary>
