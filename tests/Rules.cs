@@ -177,10 +177,17 @@ public class RoundTrip
 		s.SalesChart();
 		s.Do("hold left 1\nhold a 1\nclick \"Zoom\"");
 		float x = CameraControl.x, size = Camera.main.orthographicSize;
-		SaveNewOpen(s, "menu Zoom");
+		SaveNewOpen(s, "menu Zoom\nmenu Oscillation\nmenu Forward Slow");
 		Assert.Equal(x, CameraControl.x, 3);
 		Assert.Equal(size, Camera.main.orthographicSize, 3);
-		Assert.Contains("[x] Zoom", s.Do("menus"));
+		string menus = s.Do("menus");
+		Assert.Contains("[x] Zoom", menus);
+		Assert.DoesNotContain("[x] Oscillation", menus);
+		Assert.Contains("[x] Forward Fast", menus);
+		Assert.DoesNotContain("[x] Forward Slow", menus);
+		// Opened again with the saved speed's preset already ticked.
+		s.Do("menu Open\nchart.3dc\nwait 1.5");
+		Assert.Contains("[x] Forward Fast", s.Do("menus"));
 	}
 
 	[Fact]

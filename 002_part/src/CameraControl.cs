@@ -424,10 +424,11 @@ public class CameraControl : UnityEngine.MonoBehaviour {
         this.motionSpeed = GUITable.savedFile.cameraSpeed;
         // Dialogs.CheckMenu appears to toggle the entry's check mark, so each entry is toggled
         // only when its state actually changes, keeping the menu in step with the flags.
-        if (!this.menuSpeed.Equals(string.Empty) && (double)this.prevMotionSpeed != (double)this.motionSpeed) {
+        if (!this.menuSpeed.Equals(string.Empty)) {
             Dialogs.CheckMenu(this.menuSpeed);
             this.menuSpeed = string.Empty;
         }
+        this.prevMotionSpeed = this.motionSpeed;
         this.k = 0;
         // Checks the speed preset whose value equals the loaded speed exactly. A speed set by the
         // slider matches none, so no preset is checked.
@@ -442,20 +443,14 @@ public class CameraControl : UnityEngine.MonoBehaviour {
         bool flag2 = ((int)GUITable.savedFile.animationData & 4) > 0;
         bool flag3 = ((int)GUITable.savedFile.animationData & 2) > 0;
         bool flag4 = ((int)GUITable.savedFile.animationData & 1) > 0;
-        if (flag1 && !this.isMotion4Enabled)
+        if (flag1 != this.isMotion4Enabled)
             Dialogs.CheckMenu("Zoom");
-        if (flag2 && !this.isMotion3Enabled) {
+        if (flag2 != this.isMotion3Enabled)
             Dialogs.CheckMenu("Panning");
-            if (this.isMotion1Enabled)
-                Dialogs.CheckMenu("Around");
-        }
-        if (flag3 && !this.isMotion2Enabled)
+        if (flag3 != this.isMotion2Enabled)
             Dialogs.CheckMenu("Oscillation");
-        if (flag4 && !this.isMotion1Enabled) {
+        if (flag4 != this.isMotion1Enabled)
             Dialogs.CheckMenu("Around");
-            if (this.isMotion3Enabled)
-                Dialogs.CheckMenu("Panning");
-        }
         this.isMotion4Enabled = flag1;
         this.isMotion3Enabled = flag2;
         this.isMotion2Enabled = flag3;
