@@ -235,7 +235,6 @@ public class Web : IDisposable
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable("WWW_HOST", null);
-		Environment.SetEnvironmentVariable("OPERATING_SYSTEM", null);
 		listener.Close();
 	}
 }
