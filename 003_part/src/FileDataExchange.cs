@@ -151,7 +151,9 @@ public class GraphFile {
 		string fileAllData = File.ReadAllText(fileName);
 		string[] fileDataLines = fileAllData.Split('\n');
 		string[] strData = null;
-		loadSuccessful = (fileDataLines.Length >= 35);
+		// The field lines follow END_TABLE, whose line number is the table's column count.
+		int t = fileAllData.Substring(0, Math.Max(fileAllData.IndexOf("END_TABLE"), 0)).Split('\n').Length - 1;
+		loadSuccessful = (fileDataLines.Length >= t + 22);
 		
 		if (!loadSuccessful) return;
 		
@@ -159,35 +161,34 @@ public class GraphFile {
 		// back in the same flat, column-major order that SetData read from celldata. A cell
 		// holding a comma or a line break would split into extra cells.
 		tableData = fileAllData.Substring(0, fileAllData.IndexOf("END_TABLE")).Trim().Replace("\n", ",").Split(',');
-		// Field lines are read at fixed indices. This assumes the table block takes exactly lines
-		// 0–12 and END_TABLE sits on line 13, so graphType is line 14. The order here must match
-		// the order of writes in Save.
-		graphType = int.Parse(fileDataLines[14]);
-		firstColumn = int.Parse(fileDataLines[15]);
-		lastColumn = int.Parse(fileDataLines[16]);
-		firstRow = int.Parse(fileDataLines[17]);
-		lastRow = int.Parse(fileDataLines[18]);
-		isCustomSelection = bool.Parse(fileDataLines[19]);
-		isVertical = bool.Parse(fileDataLines[20]);
-		firstRowHasNames = bool.Parse(fileDataLines[21]);
-		firstColumnHasNames = bool.Parse(fileDataLines[22]);
-		isMultipleMaterial = bool.Parse(fileDataLines[23]);
-		strData = fileDataLines[24].Split('*');
+		// Field lines are read at fixed offsets from END_TABLE (line t), so graphType is line t + 1.
+		// The order here must match the order of writes in Save.
+		graphType = int.Parse(fileDataLines[t + 1]);
+		firstColumn = int.Parse(fileDataLines[t + 2]);
+		lastColumn = int.Parse(fileDataLines[t + 3]);
+		firstRow = int.Parse(fileDataLines[t + 4]);
+		lastRow = int.Parse(fileDataLines[t + 5]);
+		isCustomSelection = bool.Parse(fileDataLines[t + 6]);
+		isVertical = bool.Parse(fileDataLines[t + 7]);
+		firstRowHasNames = bool.Parse(fileDataLines[t + 8]);
+		firstColumnHasNames = bool.Parse(fileDataLines[t + 9]);
+		isMultipleMaterial = bool.Parse(fileDataLines[t + 10]);
+		strData = fileDataLines[t + 11].Split('*');
 		// Floats are written and parsed with the current culture, so a file reads back correctly
 		// only under a culture with the same decimal separator.
 		backGroundColor = new float[] { float.Parse(strData[0]), float.Parse(strData[1]), float.Parse(strData[2]), float.Parse(strData[3]) };
-		strData = fileDataLines[25].Split('*');
+		strData = fileDataLines[t + 12].Split('*');
 		lightColor = new float[] { float.Parse(strData[0]), float.Parse(strData[1]), float.Parse(strData[2]), float.Parse(strData[3]) };
-		lightIntensity = float.Parse(fileDataLines[26]);
-		cubemapIndex = int.Parse(fileDataLines[27]);
-		planeIndex = int.Parse(fileDataLines[28]);
-		camX = float.Parse(fileDataLines[29]);
-		camY = float.Parse(fileDataLines[30]);
-		camD = float.Parse(fileDataLines[31]);
-		cameraSpeed = float.Parse(fileDataLines[32]);
-		animationData = int.Parse(fileDataLines[33]);
-		graphStyle = int.Parse(fileDataLines[34]);
-		int j = 35;
+		lightIntensity = float.Parse(fileDataLines[t + 13]);
+		cubemapIndex = int.Parse(fileDataLines[t + 14]);
+		planeIndex = int.Parse(fileDataLines[t + 15]);
+		camX = float.Parse(fileDataLines[t + 16]);
+		camY = float.Parse(fileDataLines[t + 17]);
+		camD = float.Parse(fileDataLines[t + 18]);
+		cameraSpeed = float.Parse(fileDataLines[t + 19]);
+		animationData = int.Parse(fileDataLines[t + 20]);
+		graphStyle = int.Parse(fileDataLines[t + 21]);
+		int j = t + 22;
 		// This test comes first because "END_MAT_DATA" also contains "MAT_DATA". Any other line
 		// containing MAT_DATA, including a material whose name contains it, is skipped as the
 		// header.
