@@ -148,9 +148,11 @@ public partial class CaptureConnection
 	public void ChangeResolution(int width, int height)
 	{
 		// Saves the current size so CaptureHasEnded can restore it; a second call before the end
-		// overwrites the saved size with the custom one.
-		oldScreenWidth = Screen.width;
-		oldScreenHeight = Screen.height;
+		// keeps the size saved by the first.
+		if (oldScreenWidth == 0) {
+			oldScreenWidth = Screen.width;
+			oldScreenHeight = Screen.height;
+		}
 		Screen.SetResolution(width, height, Screen.fullScreen);
 	}
 
