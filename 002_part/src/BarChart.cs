@@ -89,7 +89,7 @@ public class BarChart : MonoBehaviour
 							}
 							i++;
 						}
-						myTransform.localPosition = new Vector3(0, 0, -UnityBuiltins.parseFloat(indexZ - 1) * 0.75f);
+						myTransform.localPosition = new Vector3(-UnityBuiltins.parseFloat(indexZ - 1) * 0.75f, 0, 0);
 					}
 					else if (isVertical)
 					{
