@@ -110,7 +110,7 @@ public class FieldController : MonoBehaviour
 			GUI.skin = defaultSkin;
 			if (!GUITable.changeAllFonts) {
 				//if edit window w/o size restriction
-				CameraControl.CompareRect(new Rect(editFieldRect.x, Screen.height-editFieldRect.y, editFieldRect.width, editFieldRect.height));
+				CameraControl.CompareRect(new Rect(editFieldRect.x, Screen.height-editFieldRect.y-editFieldRect.height, editFieldRect.width, editFieldRect.height));
 				// Both windows use id 2, so only one edit window can be shown per frame across all
 				// fields sharing this id.
 				editFieldRect = GUI.Window (2, editFieldRect, EditFieldFunction, "Edit Field");
@@ -227,6 +227,8 @@ public class FieldController : MonoBehaviour
 			prevFontIndex = fontIndex;
 			prevFontSize = fontSize;
 			prevFontStyle = fontStyle;
+			wasBold = isBold;
+			wasItalic = isItalic;
 			isToEdit = false;
 		}
 
@@ -234,14 +236,16 @@ public class FieldController : MonoBehaviour
 		if (GUI.Button(new Rect(120, 205, 80, 30), "Cancel", horizontalStyles[1])) {
 			myTextControl.Text = myText;
 			myTextControl.Color = fontColor;
-			// Cancel restores the font, size and style saved at the last OK, then rebuilds the
-			// mesh with them.
+			// Cancel restores the font, size and style (with the Bold and Italic buttons) saved at
+			// the last OK, then rebuilds the mesh with them.
 			fontIndex = prevFontIndex;
 			fontSize = prevFontSize;
 			strSize = fontSize.ToString();
 			floatFontSize = float.Parse(strSize)/20f;
 			myTransform.localScale = Vector3.one*floatFontSize*sceneCamera.orthographicSize*0.2f; 
 			fontStyle = prevFontStyle;
+			isBold = wasBold;
+			isItalic = wasItalic;
 			isToEdit = false;
 			StartCoroutine(UpdateField2());
 		}
