@@ -167,7 +167,7 @@ public class PlayIntroSound : MonoBehaviour {
 				if (Application.platform==RuntimePlatform.OSXPlayer) {
 					updating = true;
 					upgprogress = 0.0f;
-					var wwwMac = new WWW("http://www.vendor.example/Charts/downloads/Data.zip");
+					var wwwMac = new WWW("https://www.vendor.example/Charts/downloads/Data.zip");
 						while (!wwwMac.isDone)
 					{
 						upgprogress = wwwMac.progress;
@@ -176,11 +176,11 @@ public class PlayIntroSound : MonoBehaviour {
 		
 					if (string.IsNullOrEmpty(wwwMac.error)){
 						System.IO.File.WriteAllBytes(Application.dataPath + "/Data.zip", wwwMac.bytes);
+						messageString = "Update Installed. Changes will not take \nplace until you next run the application.";
 					} else {
 						print("Error");
 					}
 			
-					messageString = "Update Installed. Changes will not take \nplace until you next run the application.";
 					updating = false;
 			
 					yield return new WaitForSeconds(2);
@@ -190,7 +190,7 @@ public class PlayIntroSound : MonoBehaviour {
 				if (Application.platform==RuntimePlatform.WindowsPlayer) {
 					updating = true;
 					upgprogress = 0.0f;
-					var wwwWin = new WWW("http://www.vendor.example/Charts/downloads/WData.zip");
+					var wwwWin = new WWW("https://www.vendor.example/Charts/downloads/WData.zip");
 						while (!wwwWin.isDone)
 					{
 						upgprogress = wwwWin.progress;
@@ -205,11 +205,11 @@ public class PlayIntroSound : MonoBehaviour {
 						var filenamepath = readcurrentpath + sep + "Data" + sep + "Data.zip";
 					
 						System.IO.File.WriteAllBytes(filenamepath, wwwWin.bytes);
+						messageString = "Update Installed. Changes will not take \nplace until you next run the application.";
 					} else {
 						print("Error");
 					}
 			
-					messageString = "Update Installed. Changes will not take \nplace until you next run the application.";
 					updating = false;
 			
 					yield return new WaitForSeconds(2);
