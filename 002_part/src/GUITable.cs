@@ -815,7 +815,10 @@ public class GUITable : MonoBehaviour
 							
 									// Here the column is 1-based (subtract 64), unlike the 0-based
 									// values in Update. The anchor and the clicked cell are put in
-									// order so the rectangle loops always run low to high.
+									// order so the rectangle loops always run low to high. With no
+									// anchor yet, the clicked cell is the anchor.
+									if(firstCell == String.Empty)
+										firstCell = cellName;
 									if(firstCell[0] - 64 <= i)
 									{
 										firstCol =  firstCell[0] - 64;
@@ -1045,11 +1048,11 @@ public class GUITable : MonoBehaviour
   	 		if(strHeight.IndexOfAny(validResChar) >= 0)
   	 			strHeight = strHeight.Replace(""+strHeight[strHeight.IndexOfAny(validResChar)], String.Empty);
   	 		
-  	 		if(GUI.Button(new Rect(30, 90, 70, 30), "OK", leftMenuStyle))
+  	 		// OK takes effect only when both fields hold a whole number (not empty, no other characters).
+  	 		int resWidth, resHeight;
+  	 		if(GUI.Button(new Rect(30, 90, 70, 30), "OK", leftMenuStyle) && int.TryParse(strWidth, out resWidth) && int.TryParse(strHeight, out resHeight))
   	 		{
-  	 			// int.Parse throws if a field is empty or still holds characters not listed in
-  	 			// validResChar.
-  	 			Screen.SetResolution(int.Parse(strWidth), int.Parse(strHeight), false);
+  	 			Screen.SetResolution(resWidth, resHeight, false);
   	 			
   	 			graphChart.StartCoroutine(graphChart.AdjustToResolution());
   	 			
