@@ -107,6 +107,9 @@ public class Jobs
 	public void Job06_SelectColumnRowRangeAndCells()
 	{
 		using Session s = Session.Editor();
+		// Shift+click before any cell was clicked takes the clicked cell as the anchor.
+		s.Do($"shift+click {Session.Cell("B2")}");
+		Assert.Equal(101, Enumerable.Range(0, 1300).Single(i => GUITable.cellsSelected[i]));
 		s.Do("click \"B\"");
 		Assert.Equal(100, Enumerable.Range(0, 1300).Count(i => GUITable.cellsSelected[i] && i / 100 == 1));
 		s.Do("click \"3\"");
@@ -195,6 +198,15 @@ public class Jobs
 		Assert.Equal((3, 1), (GUITable.graphType, GUITable.graphStyle));
 		Assert.Equal(1, GUITable.selectedOption);
 		Assert.Equal(2, Session.Tagged("LineDraw").Length);
+		// A file whose table holds 3 columns, not 13, opens too.
+		string[] lines = File.ReadAllLines(s.InDir("chart.3dc"));
+		File.WriteAllText(s.InDir("narrow.3dc"), string.Join("\n", lines.Take(3).Concat(lines.Skip(13))));
+		s.Do("menu Open\nnarrow.3dc\nwait 1");
+		Assert.Equal("Region", GUITable.cellData[0]);
+		Assert.Equal(2, Session.Tagged("LineDraw").Length);
+		// A pie refused for this selection does not stop the save.
+		s.Do("menu Pie\nwait 0.5\nmenu Save As\npie.3dc");
+		Assert.True(File.Exists(s.InDir("pie.3dc")));
 		// A file cut before its last field line is refused, not read past its end.
 		File.WriteAllText(s.InDir("short.3dc"), string.Join("\n", File.ReadAllLines(s.InDir("chart.3dc")).Take(34)));
 		Assert.DoesNotContain("Exception", s.Do("menu Open\nshort.3dc\nwait 1"));
@@ -286,6 +298,9 @@ public class Jobs
 		Assert.False(Session.Shows("Intensity:"));
 		s.Do("click \"Light\"\nclick 834 182\n0 0 1 1\nclick \"Cancel\"");
 		Assert.Equal(new Color(0, 1, 0, 1), light.color);
+		// Back from another view the light keeps its colour.
+		s.Do("click \"Instructions\"\nwait 0.5\nclick \"Data\"\nwait 0.5\nclick \"Chart\"\nwait 1");
+		Assert.Equal(new Color(0, 1, 0, 1), Session.Find<Light>().color);
 	}
 
 	[Fact]
@@ -328,6 +343,9 @@ public class Jobs
 		s.SalesChart();
 		s.Do("click \"Titles\"\nwait 0.5");
 		GameObject text = Session.Tagged("TextField")[0];
+		// Cancel puts back the Bold button too, so the next Bold press makes the text bold.
+		s.Do($"dblclick {Session.At(text)}\nwait 0.2\nclick \"Bold\"\nwait 0.3\nclick \"Cancel\"\nwait 0.3\ndblclick {Session.At(text)}\nwait 0.2\nclick \"Bold\"\nwait 0.3\nclick \"OK\"\nwait 0.3");
+		Assert.Equal(1, text.GetComponent<FieldController>().fontStyle);
 		s.Do($"dblclick {Session.At(text)}");
 		Assert.True(Session.Shows("Edit Field"));
 		s.Do("click \"Q1\"\nkey backspace\nkey backspace\ntype Hello\nclick \"OK\"\nwait 0.3");

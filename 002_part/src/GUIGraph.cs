@@ -209,11 +209,10 @@ public class GUIGraph : MonoBehaviour
 		Camera.main.backgroundColor = bgColor;
 		textureLight.SetPixels(lightColor);
 		textureLight.Apply();
-		// The light is set to the stored colour only so the swatch can be read, then put back to
-		// white. The swatch keeps the stored colour while the light itself is white.
-		sceneLight.color = Color.white;
+		// The light, its swatch and Cancel's colour all take the stored colour.
+		sceneLight.color = mainLightColor;
 		prevIntensity = sceneLight.intensity;
-		prevLightColor = Color.white;
+		prevLightColor = mainLightColor;
 		i = 0;
 		// ChangePlane adds one to planeIndex, so the stored index is lowered first to rebuild the
 		// same floor. The guard already ensures planeIndex > 0, so the ": 2" branch is never taken
@@ -630,9 +629,9 @@ public class GUIGraph : MonoBehaviour
 		// Series 0 was already changed by ChangeMaterial, so its record is taken from the snapshot
 		// that EditMaterial made beforehand and not from the live material.
 		MaterialDataArr[0].matIndex = defaultMaterialData.matIndex;
-		// A material whose name holds materialNames[0] is treated as the plain one: its alpha is
-		// stored as 1 and its reflection and metallic as 0.
-		if (!GetRelation(0).groupMaterial.name.Contains(materialNames[0])) {
+		// When the old material was the plain one (slot 0), its alpha is stored as 1 and its
+		// reflection and metallic as 0.
+		if (defaultMaterialData.matIndex > 0) {
 			MaterialDataArr[0].mainColor = defaultMaterialData.mainColor;
 			MaterialDataArr[0].colorAlpha = defaultMaterialData.colorAlpha;
 			MaterialDataArr[0].specColor = defaultMaterialData.specColor;
@@ -976,9 +975,8 @@ public class GUIGraph : MonoBehaviour
 			else matTiling = 1;
 		}
 		if (materialInfoList[materialIndex].changeColor) {
-			// A new texture is allocated on every material change; earlier ones are not destroyed
-			// here.
-			textureColor = new Texture2D(100, 20, TextureFormat.ARGB32, false);
+			// The swatch texture is made once and then repainted.
+			if (textureColor == null) textureColor = new Texture2D(100, 20, TextureFormat.ARGB32, false);
 			j = 0;
 			for (; j < colorArr2.Length; j++) {
 				colorArr2[j] = newCol;
@@ -990,7 +988,7 @@ public class GUIGraph : MonoBehaviour
 			textureColor.Apply();
 		}
 		if (materialInfoList[materialIndex].changeSpecColor) {
-			textureSpecColor = new Texture2D(100, 20, TextureFormat.ARGB32, false);
+			if (textureSpecColor == null) textureSpecColor = new Texture2D(100, 20, TextureFormat.ARGB32, false);
 			j = 0;
 			for (; j < colorArr2.Length; j++)
 				colorArr2[j] = currentMaterialData.specColor;
@@ -1268,13 +1266,13 @@ public class GUIGraph : MonoBehaviour
 				defaultMaterialData.tiling = GetRelation(relIndex).groupMaterial.mainTextureScale.x;
 				currentMaterialData.tiling = GetRelation(relIndex).groupMaterial.mainTextureScale.x;
 			}
-			textureColor = new Texture2D(100, 20, TextureFormat.ARGB32, false);
+			if (textureColor == null) textureColor = new Texture2D(100, 20, TextureFormat.ARGB32, false);
 			j = 0;
 			for (; j < colorArr2.Length; j++)
 				colorArr2[j] = GetRelation(relIndex).groupMaterial.color;
 			textureColor.SetPixels(colorArr2);
 			textureColor.Apply();
-			textureSpecColor = new Texture2D(100, 20, TextureFormat.ARGB32, false);
+			if (textureSpecColor == null) textureSpecColor = new Texture2D(100, 20, TextureFormat.ARGB32, false);
 			j = 0;
 			for (; j < colorArr2.Length; j++)
 				colorArr2[j] =  defaultMaterialData.specColor;
@@ -1510,7 +1508,8 @@ public class GUIGraph : MonoBehaviour
 											   GetRelation(k).matIndex > 0 ? GetRelation(k).groupMaterial.GetFloat("_Metalics") : 1,
 											   materialInfoList[GetRelation(k).matIndex].changeTiling ? GetRelation(k).groupMaterial.mainTextureScale.x : 1,
 											   GetRelation(k).sphere);
-			if (GUITable.graphType == 1)
+			// A series left without pieces (a pie that was refused) keeps a height of 0.
+			if (GUITable.graphType == 1 && GetRelation(k).myObjects.length > 0)
 				GUITable.savedFile.heights[k] = ((GetRelation(k).myObjects[0] as Component).GetComponent(typeof(PiePiece)) as PiePiece).scaleY;
 			++k;
 		}
