@@ -105,7 +105,7 @@ public class CameraControl : UnityEngine.MonoBehaviour {
         this.prevd = this.distance;
         // Mouse input outside this rectangle is ignored on non-Windows platforms; it is fixed at
         // the screen size at startup.
-        this.allowedRect = new UnityEngine.Rect(0f, 0f, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height);
+        this.allowedRect = new UnityEngine.Rect(0f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height);
     }
     /// <summary>
     /// Draws the animation panel only when option 1 is selected, and hides it while recording so it
@@ -115,16 +115,16 @@ public class CameraControl : UnityEngine.MonoBehaviour {
         if (GUITable.selectedOption != 1)
             return;
         if (!Boo.Lang.Runtime.RuntimeServices.ToBool(GUIAbout.unlocked))
-            UnityEngine.GUI.Label(new UnityEngine.Rect(((float)UnityEngine.Screen.width - (float)this.watermark.width) * 0.5f, ((float)UnityEngine.Screen.height - (float)this.watermark.height) * 0.5f, (float)this.watermark.width, (float)this.watermark.height), this.watermark);
+            UnityEngine.GUI.Label(new UnityEngine.Rect((UnityEngine.Screen.width - this.watermark.width) * 0.5f, (UnityEngine.Screen.height - this.watermark.height) * 0.5f, this.watermark.width, this.watermark.height), this.watermark);
         if (GUITable.isRecording)
             return;
         if (GUITable.viewAnimations) {
             // The hit-test rectangle has the same size as the panel group below, but its y is
             // measured from the bottom because Input.mousePosition counts upward, while GUI
             // coordinates count downward.
-            CameraControl.CompareRect(new UnityEngine.Rect((float)(UnityEngine.Screen.width - 135), (float)(UnityEngine.Screen.height - 595), 120f, 290f));
+            CameraControl.CompareRect(new UnityEngine.Rect(UnityEngine.Screen.width - 135, UnityEngine.Screen.height - 595, 120f, 290f));
             UnityEngine.GUI.skin = this.defaultSkin;
-            UnityEngine.GUI.BeginGroup(new UnityEngine.Rect((float)(UnityEngine.Screen.width - 135), 305f, 120f, 290f));
+            UnityEngine.GUI.BeginGroup(new UnityEngine.Rect(UnityEngine.Screen.width - 135, 305f, 120f, 290f));
             UnityEngine.GUI.Box(new UnityEngine.Rect(0f, 0f, 120f, 290f), string.Empty);
             UnityEngine.GUI.Label(new UnityEngine.Rect(10f, 5f, 100f, 30f), "Animations");
             if (UnityEngine.GUI.Button(new UnityEngine.Rect(10f, 30f, 100f, 30f), "Around", this.isMotion1Enabled ? this.verticalStyles2[0] : this.verticalStyles[0])) {
@@ -169,23 +169,13 @@ public class CameraControl : UnityEngine.MonoBehaviour {
             this.motionSpeed = UnityEngine.GUI.HorizontalSlider(new UnityEngine.Rect(10f, 195f, 100f, 30f), this.motionSpeed, -80f, 80f);
             // The first slider change after a preset was chosen unchecks that preset's menu entry,
             // because the speed no longer matches it.
-            if (!this.menuSpeed.Equals(string.Empty) && (double)this.prevMotionSpeed != (double)this.motionSpeed) {
+            if (!this.menuSpeed.Equals(string.Empty) && this.prevMotionSpeed != this.motionSpeed) {
                 Dialogs.CheckMenu(this.menuSpeed);
                 this.menuSpeed = string.Empty;
             }
             this.prevMotionSpeed = this.motionSpeed;
             // Test is enabled only while idle and with at least one motion selected.
-            bool flag = !this.isInMotion;
-            if (flag) {
-                flag = this.isMotion1Enabled;
-                if (!flag)
-                    flag = this.isMotion2Enabled;
-                if (!flag)
-                    flag = this.isMotion3Enabled;
-                if (!flag)
-                    flag = this.isMotion4Enabled;
-            }
-            UnityEngine.GUI.enabled = flag;
+            UnityEngine.GUI.enabled = !this.isInMotion && (this.isMotion1Enabled || this.isMotion2Enabled || this.isMotion3Enabled || this.isMotion4Enabled);
             // Captures the starting pose and resets every motion clock, so each sine motion begins
             // at phase zero around the current view.
             if (UnityEngine.GUI.Button(new UnityEngine.Rect(10f, 220f, 100f, 30f), "Test", this.verticalStyles[0])) {
@@ -227,14 +217,14 @@ public class CameraControl : UnityEngine.MonoBehaviour {
                 this.OperateCamera();
             // Recomputes the pose only when yaw, pitch or distance changed. The distance is
             // clamped to [1, 10] before use.
-            if ((double)this.distance != (double)this.prevd || (double)CameraControl.x != (double)this.prevx || (double)CameraControl.y != (double)this.prevy) {
-                if ((double)this.distance > 10.0)
+            if (this.distance != this.prevd || CameraControl.x != this.prevx || CameraControl.y != this.prevy) {
+                if (this.distance > 10f)
                     this.distance = 10f;
-                if ((double)this.distance < 1.0)
+                if (this.distance < 1f)
                     this.distance = 1f;
                 // Pitch at exactly ±180 is flipped in sign so the Euler rotation keeps a
                 // consistent orientation at that boundary.
-                if ((double)CameraControl.y == 180.0 || (double)CameraControl.y == -180.0)
+                if (CameraControl.y == 180f || CameraControl.y == -180f)
                     CameraControl.y = -CameraControl.y;
                 UnityEngine.Quaternion q = UnityEngine.Quaternion.Euler(CameraControl.y, CameraControl.x, 0.0f);
                 // The camera sits 70 units behind the target along the view direction. Zoom comes
@@ -259,11 +249,11 @@ public class CameraControl : UnityEngine.MonoBehaviour {
         if (this.isMotion1Enabled)
             CameraControl.x += UnityEngine.Time.deltaTime * this.motionSpeed;
         if (this.isMotion3Enabled)
-            CameraControl.x = this.baseX + 90f * UnityEngine.Mathf.Sin((UnityEngine.Time.time - this.offsetTime3) * this.motionSpeed * 0.0174532924f);
+            CameraControl.x = this.baseX + 90f * UnityEngine.Mathf.Sin((UnityEngine.Time.time - this.offsetTime3) * this.motionSpeed * UnityEngine.Mathf.Deg2Rad);
         if (this.isMotion2Enabled)
-            CameraControl.y = this.origRot.eulerAngles.x + this.amplitude * UnityEngine.Mathf.Sin((UnityEngine.Time.time - this.offsetTime2) * this.motionSpeed * 0.0174532924f);
+            CameraControl.y = this.origRot.eulerAngles.x + this.amplitude * UnityEngine.Mathf.Sin((UnityEngine.Time.time - this.offsetTime2) * this.motionSpeed * UnityEngine.Mathf.Deg2Rad);
         if (this.isMotion4Enabled)
-            this.distance = this.baseDistance + 2f * UnityEngine.Mathf.Sin((UnityEngine.Time.time - this.offsetTime4) * this.motionSpeed * 0.0174532924f);
+            this.distance = this.baseDistance + 2f * UnityEngine.Mathf.Sin((UnityEngine.Time.time - this.offsetTime4) * this.motionSpeed * UnityEngine.Mathf.Deg2Rad);
         // During export one frame is captured per animated step.
         if (GUITable.isRecording) {
             if (this.isWindows)
@@ -273,17 +263,17 @@ public class CameraControl : UnityEngine.MonoBehaviour {
         }
         // Around ends after one full turn, when yaw is back within 1° of the start, modulo 360.
         // The 1.2 s minimum keeps the turn from ending on its first frame.
-        if (this.isMotion1Enabled && (double)this.timer > 1.19999992847443 && ((double)UnityEngine.Mathf.Abs(this.baseX2 - CameraControl.x) < 1.0 | (double)UnityEngine.Mathf.Abs(this.baseX2 - CameraControl.x) > 359.0))
+        if (this.isMotion1Enabled && this.timer >= 1.2f && (UnityEngine.Mathf.Abs(this.baseX2 - CameraControl.x) < 1f | UnityEngine.Mathf.Abs(this.baseX2 - CameraControl.x) > 359f))
             this.StartCoroutine_Auto(this.EndMotion());
         // Requires more than 200° of phase (past half a cycle) and the camera back within 2 units
         // of its start before ending.
-        if (this.isMotion2Enabled && (double)UnityEngine.Mathf.Abs((UnityEngine.Time.time - this.offsetTime2) * this.motionSpeed) > 200.0 && (double)UnityEngine.Vector3.Distance(this.myTransform.localPosition, this.origPos) < 2.0)
+        if (this.isMotion2Enabled && UnityEngine.Mathf.Abs((UnityEngine.Time.time - this.offsetTime2) * this.motionSpeed) > 200f && UnityEngine.Vector3.Distance(this.myTransform.localPosition, this.origPos) < 2f)
             this.StartCoroutine_Auto(this.EndMotion());
-        if (this.isMotion3Enabled && (double)UnityEngine.Mathf.Abs((UnityEngine.Time.time - this.offsetTime3) * this.motionSpeed) > 200.0 && (double)UnityEngine.Vector3.Distance(this.myTransform.localPosition, this.origPos) < 2.0)
+        if (this.isMotion3Enabled && UnityEngine.Mathf.Abs((UnityEngine.Time.time - this.offsetTime3) * this.motionSpeed) > 200f && UnityEngine.Vector3.Distance(this.myTransform.localPosition, this.origPos) < 2f)
             this.StartCoroutine_Auto(this.EndMotion());
         // Zoom ends after more than one full 360° cycle once the distance is back within 1 of its
         // base.
-        if (this.isMotion4Enabled && (double)UnityEngine.Mathf.Abs((UnityEngine.Time.time - this.offsetTime4) * this.motionSpeed) / 360.0 > 1.0 && (double)UnityEngine.Mathf.Abs(this.distance - this.baseDistance) < 1.0)
+        if (this.isMotion4Enabled && UnityEngine.Mathf.Abs((UnityEngine.Time.time - this.offsetTime4) * this.motionSpeed) / 360f > 1f && UnityEngine.Mathf.Abs(this.distance - this.baseDistance) < 1f)
             this.StartCoroutine_Auto(this.EndMotion());
     }
     /// <summary>
@@ -297,12 +287,12 @@ public class CameraControl : UnityEngine.MonoBehaviour {
         // The default name is the chart's file name with its extension swapped, for example
         // "a.chart" becomes "a.avi" on Windows.
         if (!GUITable.fileName.Equals("Untitled"))
-            this.videoFileName = Boo.Lang.Runtime.RuntimeServices.op_Addition(GUITable.fileName.Substring(0, GUITable.fileName.LastIndexOf(".")), this.isWindows ? ".avi" : ".mov");
+            this.videoFileName = GUITable.fileName.Substring(0, GUITable.fileName.LastIndexOf(".")) + (this.isWindows ? ".avi" : ".mov");
         else
-            this.videoFileName = Boo.Lang.Runtime.RuntimeServices.op_Addition(GUITable.fileName, this.isWindows ? ".avi" : ".mov");
+            this.videoFileName = GUITable.fileName + (this.isWindows ? ".avi" : ".mov");
         this.videoFileName = GUITable.dialogs.CreateSaveFileDialog(this.isWindows ? "avi" : "mov", this.videoFileName);
         while (!GUITable.dialogs.isFinished)
-            yield return (object)null;
+            yield return null;
         // A name shorter than 4 characters, such as an empty result from a cancelled dialog,
         // aborts the export.
         if (this.videoFileName.Length < 4) {
@@ -313,13 +303,13 @@ public class CameraControl : UnityEngine.MonoBehaviour {
                 // The wait lets the panel hide, since isRecording is already set, before capture
                 // starts. A fixed captureFramerate makes Time advance per frame, so motions are
                 // not skipped while encoding runs slowly.
-                yield return (object)new UnityEngine.WaitForSeconds(2f);
+                yield return new UnityEngine.WaitForSeconds(2f);
                 UnityEngine.Time.captureFramerate = 75;
                 Capturer.PrepareCapturer(this.videoFileName, 15uL);
             } else {
                 this.intCapturer.UpdateFileNameFromUnity(this.videoFileName);
                 GUITable.isRecording = true;
-                yield return (object)new UnityEngine.WaitForSeconds(2f);
+                yield return new UnityEngine.WaitForSeconds(2f);
                 UnityEngine.Time.captureFramerate = 30;
                 this.intCapturer.StartStopVideo();
             }
@@ -347,7 +337,7 @@ public class CameraControl : UnityEngine.MonoBehaviour {
             if (this.isWindows) {
                 Capturer.StopCapturer();
                 UnityEngine.Time.captureFramerate = 0;
-                yield return (object)new UnityEngine.WaitForSeconds(3f);
+                yield return new UnityEngine.WaitForSeconds(3f);
                 GUITable.isRecording = false;
                 // The recorded file is post-processed into a "-old.avi" sibling derived by
                 // dropping the 4-character ".avi" extension.
@@ -355,7 +345,7 @@ public class CameraControl : UnityEngine.MonoBehaviour {
             } else {
                 this.intCapturer.StartStopVideo();
                 UnityEngine.Time.captureFramerate = 0;
-                yield return (object)new UnityEngine.WaitForSeconds(3f);
+                yield return new UnityEngine.WaitForSeconds(3f);
                 GUITable.isRecording = false;
             }
         }
@@ -433,28 +423,28 @@ public class CameraControl : UnityEngine.MonoBehaviour {
         // Checks the speed preset whose value equals the loaded speed exactly. A speed set by the
         // slider matches none, so no preset is checked.
         for (; this.k < this.cameraSpeeds.Length; ++this.k) {
-            if ((double)this.motionSpeed == (double)this.motionSpeedArr[this.k]) {
+            if (this.motionSpeed == this.motionSpeedArr[this.k]) {
                 this.menuSpeed = this.cameraSpeeds[this.k];
                 Dialogs.CheckMenu(this.menuSpeed);
                 break;
             }
         }
-        bool flag1 = ((int)GUITable.savedFile.animationData & 8) > 0;
-        bool flag2 = ((int)GUITable.savedFile.animationData & 4) > 0;
-        bool flag3 = ((int)GUITable.savedFile.animationData & 2) > 0;
-        bool flag4 = ((int)GUITable.savedFile.animationData & 1) > 0;
-        if (flag1 != this.isMotion4Enabled)
+        bool hasZoom = (GUITable.savedFile.animationData & 8) > 0;
+        bool hasPanning = (GUITable.savedFile.animationData & 4) > 0;
+        bool hasOscillation = (GUITable.savedFile.animationData & 2) > 0;
+        bool hasAround = (GUITable.savedFile.animationData & 1) > 0;
+        if (hasZoom != this.isMotion4Enabled)
             Dialogs.CheckMenu("Zoom");
-        if (flag2 != this.isMotion3Enabled)
+        if (hasPanning != this.isMotion3Enabled)
             Dialogs.CheckMenu("Panning");
-        if (flag3 != this.isMotion2Enabled)
+        if (hasOscillation != this.isMotion2Enabled)
             Dialogs.CheckMenu("Oscillation");
-        if (flag4 != this.isMotion1Enabled)
+        if (hasAround != this.isMotion1Enabled)
             Dialogs.CheckMenu("Around");
-        this.isMotion4Enabled = flag1;
-        this.isMotion3Enabled = flag2;
-        this.isMotion2Enabled = flag3;
-        this.isMotion1Enabled = flag4;
+        this.isMotion4Enabled = hasZoom;
+        this.isMotion3Enabled = hasPanning;
+        this.isMotion2Enabled = hasOscillation;
+        this.isMotion1Enabled = hasAround;
     }
     public void AddMenuItems() {
         GUITable.dialogs.AddMenu("Animations", string.Empty, string.Empty, 0U, GUITable.menuIndex);
@@ -546,29 +536,28 @@ public class CameraControl : UnityEngine.MonoBehaviour {
     /// before the frame is read.
     /// </summary>
     public System.Collections.IEnumerator CaptureScreen() {
-        int frameTime = 0;
         string imageFileName = string.Empty;
         GUITable.isSaving = true;
         if (!GUITable.fileName.Equals("Untitled"))
-            imageFileName = Boo.Lang.Runtime.RuntimeServices.op_Addition(GUITable.fileName.Substring(0, GUITable.fileName.LastIndexOf(".")), ".jpg");
+            imageFileName = GUITable.fileName.Substring(0, GUITable.fileName.LastIndexOf(".")) + ".jpg";
         else
-            imageFileName = Boo.Lang.Runtime.RuntimeServices.op_Addition(GUITable.fileName, ".jpg");
+            imageFileName = GUITable.fileName + ".jpg";
         imageFileName = GUITable.dialogs.CreateSaveFileDialog("jpg", imageFileName).Trim();
         while (!GUITable.dialogs.isFinished)
-            yield return (object)null;
+            yield return null;
         if (imageFileName.Length < 4) {
             GUITable.isSaving = false;
         } else {
             GUITable.isRecording = true;
             // ReadPixels must run after rendering has finished, so it waits for the end of the
             // frame.
-            yield return (object)new UnityEngine.WaitForEndOfFrame();
+            yield return new UnityEngine.WaitForEndOfFrame();
             UnityEngine.Texture2D texture = new UnityEngine.Texture2D(UnityEngine.Screen.width, UnityEngine.Screen.height, UnityEngine.TextureFormat.RGB24, false);
-            texture.ReadPixels(new UnityEngine.Rect(0.0f, 0.0f, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height), frameTime, frameTime);
+            texture.ReadPixels(new UnityEngine.Rect(0.0f, 0.0f, UnityEngine.Screen.width, UnityEngine.Screen.height), 0, 0);
             texture.Apply();
             JPGEncoder encoder = new JPGEncoder(texture, 75f);
             while (!encoder.isDone)
-                yield return (object)null;
+                yield return null;
             System.IO.File.WriteAllBytes(imageFileName, encoder.GetBytes());
             UnityEngine.Object.Destroy(texture);
             GUITable.isRecording = false;
@@ -584,9 +573,9 @@ public class CameraControl : UnityEngine.MonoBehaviour {
     /// becomes 10, and -200 becomes -180 with the default limits.
     /// </summary>
     public static float ClampAngle(float angle, float min, float max) {
-        if ((double)angle < -360.0)
+        if (angle < -360f)
             angle += 360f;
-        if ((double)angle > 360.0)
+        if (angle > 360f)
             angle -= 360f;
         return UnityEngine.Mathf.Clamp(angle, min, max);
     }

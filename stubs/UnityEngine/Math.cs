@@ -191,6 +191,7 @@ namespace UnityEngine
 
 	public struct Mathf
 	{
+		public const float Deg2Rad = (float)Math.PI * 2f / 360f;
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static float Sin(float f) => (float)Math.Sin(f);
