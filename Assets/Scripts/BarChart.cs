@@ -13,12 +13,12 @@ public class BarChart : MonoBehaviour
 	/// <summary>
 	/// Cached because Update moves this transform several times per rebuild.
 	/// </summary>
-	public new void Start()
+	public void Start()
 	{
 		myTransform = transform;
 	}
 
-	public new void Update()
+	public void Update()
 	{
 		// Outside this option the chart is torn down once, and every later frame returns early.
 		if (GUITable.selectedOption != 1)
@@ -78,12 +78,11 @@ public class BarChart : MonoBehaviour
 								intBar.transform.localPosition = new Vector3(0, 0, indexZ++ * 1.5f);
 								// The turn depends only on the cell index, in quarter turns, so it
 								// repeats every four indices.
-								int temp = -90 * i;
-								var temp2 = intBar.transform.localRotation;
-								var temp3 = temp2.eulerAngles;
-								temp3.y = temp;
-								temp2.eulerAngles = temp3;
-								intBar.transform.localRotation = temp2;
+								var rotation = intBar.transform.localRotation;
+								var angles = rotation.eulerAngles;
+								angles.y = -90 * i;
+								rotation.eulerAngles = angles;
+								intBar.transform.localRotation = rotation;
 								((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[i]) / maxValue * 7);
 								graphChart.AddObject(intBar);
 							}
@@ -103,7 +102,7 @@ public class BarChart : MonoBehaviour
 							// names column gets no label.
 							if (!(GUITable.firstRowHasNames))
 							{
-								tempStr = "Data-" + (((object)indexStr));
+								tempStr = "Data-" + indexStr;
 								if (i != GUITable.firstCol || !(GUITable.firstColumnHasNames))
 								{
 									graphChart.AddGUIField(tempStr);
@@ -142,12 +141,11 @@ public class BarChart : MonoBehaviour
 									intBar = (GameObject)Instantiate(barRef, Vector3.zero, Quaternion.identity);
 									intBar.transform.parent = myTransform;
 									intBar.transform.localPosition = new Vector3(indexX * 1.5f, 0, indexZ++ * 1.5f);
-									int temp4 = -90 * j;
-									var temp5 = intBar.transform.localRotation;
-									var temp6 = temp5.eulerAngles;
-									temp6.y = temp4;
-									temp5.eulerAngles = temp6;
-									intBar.transform.localRotation = temp5;
+									var rotation = intBar.transform.localRotation;
+									var angles = rotation.eulerAngles;
+									angles.y = -90 * j;
+									rotation.eulerAngles = angles;
+									intBar.transform.localRotation = rotation;
 									((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (i - 1) + j - 1]) / maxValue * 7);
 									graphChart.AddObject(intBar);
 								}
@@ -170,7 +168,7 @@ public class BarChart : MonoBehaviour
 							indexZ = 0;
 							if (!(GUITable.firstColumnHasNames))
 							{
-								tempStr = "Data-" + (((object)indexStr));
+								tempStr = "Data-" + indexStr;
 								if (i != GUITable.firstRow || !(GUITable.firstRowHasNames))
 								{
 									graphChart.AddGUIField(tempStr);
@@ -200,12 +198,11 @@ public class BarChart : MonoBehaviour
 									intBar = (GameObject)Instantiate(barRef, Vector3.zero, Quaternion.identity);
 									intBar.transform.parent = myTransform;
 									intBar.transform.localPosition = new Vector3(indexX * 1.5f, 0, indexZ++ * 1.5f);
-									int temp7 = -90 * j;
-									var temp8 = intBar.transform.localRotation;
-									var temp9 = temp8.eulerAngles;
-									temp9.y = temp7;
-									temp8.eulerAngles = temp9;
-									intBar.transform.localRotation = temp8;
+									var rotation = intBar.transform.localRotation;
+									var angles = rotation.eulerAngles;
+									angles.y = -90 * j;
+									rotation.eulerAngles = angles;
+									intBar.transform.localRotation = rotation;
 									((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (j - 1) + (i - 1)]) / maxValue * 7);
 									graphChart.AddObject(intBar);
 								}
@@ -232,15 +229,14 @@ public class BarChart : MonoBehaviour
 							{
 								intBar = (GameObject)Instantiate(barRef, Vector3.zero, Quaternion.identity);
 								intBar.transform.parent = myTransform;
-								int temp10 = 0;
-								var temp11 = intBar.transform.localRotation;
-								var temp12 = temp11.eulerAngles;
-								temp12.y = temp10;
-								temp11.eulerAngles = temp12;
-								intBar.transform.localRotation = temp11;
+								var rotation = intBar.transform.localRotation;
+								var angles = rotation.eulerAngles;
+								angles.y = 0;
+								rotation.eulerAngles = angles;
+								intBar.transform.localRotation = rotation;
 								intBar.transform.localPosition = new Vector3(0, posZ, 0);
 								((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[i]) / totalValues[0] * 7);
-								tempStr = "Data-" + (((object)indexStr));
+								tempStr = "Data-" + indexStr;
 								indexStr++;
 								graphChart.AddGUIField(tempStr);
 								graphChart.AddObject(intBar);
@@ -281,19 +277,18 @@ public class BarChart : MonoBehaviour
 									// The first stack names each series before its first piece.
 									if (indexX == 0)
 									{
-										graphChart.AddGUIField(GUITable.firstColumnHasNames ? GUITable.cellData[GUITable.maxRows * (GUITable.firstCol - 1) + j - 1] : "Data-" + (((object)indexStr++)));
+										graphChart.AddGUIField(GUITable.firstColumnHasNames ? GUITable.cellData[GUITable.maxRows * (GUITable.firstCol - 1) + j - 1] : "Data-" + indexStr++);
 									}
 									// Piece height is value / maxValue * 9 / the number of
 									// selected rows, header row included. For example, 4 rows give
 									// at most 2.25 per piece, so a stack of maxima reaches 9.
 									intBar = (GameObject)Instantiate(barRef, Vector3.zero, Quaternion.identity);
 									intBar.transform.parent = myTransform;
-									int temp13 = 0;
-									var temp14 = intBar.transform.localRotation;
-									var temp15 = temp14.eulerAngles;
-									temp15.y = temp13;
-									temp14.eulerAngles = temp15;
-									intBar.transform.localRotation = temp14;
+									var rotation = intBar.transform.localRotation;
+									var angles = rotation.eulerAngles;
+									angles.y = 0;
+									rotation.eulerAngles = angles;
+									intBar.transform.localRotation = rotation;
 									((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (i - 1) + j - 1]) / maxValue * (9.0f / totalValues2.Length));
 									intBar.transform.localPosition = new Vector3(indexX * 1.5f, posZ, 0);
 									// The index is the 0-based data row, so pieces from the same
@@ -339,16 +334,15 @@ public class BarChart : MonoBehaviour
 									}
 									if (indexX == 0)
 									{
-										graphChart.AddGUIField(GUITable.firstRowHasNames ? GUITable.cellData[GUITable.maxRows * (j - 1) + GUITable.firstRow - 1] : "Data-" + (((object)indexStr++)));
+										graphChart.AddGUIField(GUITable.firstRowHasNames ? GUITable.cellData[GUITable.maxRows * (j - 1) + GUITable.firstRow - 1] : "Data-" + indexStr++);
 									}
 									intBar = (GameObject)Instantiate(barRef, Vector3.zero, Quaternion.identity);
 									intBar.transform.parent = myTransform;
-									int temp16 = 0;
-									var temp17 = intBar.transform.localRotation;
-									var temp18 = temp17.eulerAngles;
-									temp18.y = temp16;
-									temp17.eulerAngles = temp18;
-									intBar.transform.localRotation = temp17;
+									var rotation = intBar.transform.localRotation;
+									var angles = rotation.eulerAngles;
+									angles.y = 0;
+									rotation.eulerAngles = angles;
+									intBar.transform.localRotation = rotation;
 									((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (j - 1) + (i - 1)]) / maxValue * (9.0f / totalValues2.Length));
 									intBar.transform.localPosition = new Vector3(indexX * 1.5f, posZ, 0);
 									graphChart.AddObjectAtIndex(intBar, j - GUITable.firstCol - (!(GUITable.firstColumnHasNames) ? 0 : 1));
@@ -386,15 +380,14 @@ public class BarChart : MonoBehaviour
 							{
 								intBar = (GameObject)Instantiate(barRef, Vector3.zero, Quaternion.identity);
 								intBar.transform.parent = myTransform;
-								int temp19 = 0;
-								var temp20 = intBar.transform.localRotation;
-								var temp21 = temp20.eulerAngles;
-								temp21.y = temp19;
-								temp20.eulerAngles = temp21;
-								intBar.transform.localRotation = temp20;
+								var rotation = intBar.transform.localRotation;
+								var angles = rotation.eulerAngles;
+								angles.y = 0;
+								rotation.eulerAngles = angles;
+								intBar.transform.localRotation = rotation;
 								intBar.transform.localPosition = new Vector3(0, posZ, 0);
 								((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[i]) / totalValues[0] * 7);
-								tempStr = "Data-" + (((object)indexStr));
+								tempStr = "Data-" + indexStr;
 								indexStr++;
 								graphChart.AddGUIField(tempStr);
 								graphChart.AddObject(intBar);
@@ -432,19 +425,18 @@ public class BarChart : MonoBehaviour
 									}
 									if (indexX == 0)
 									{
-										graphChart.AddGUIField(GUITable.firstColumnHasNames ? GUITable.cellData[GUITable.maxRows * (GUITable.firstCol - 1) + j - 1] : "Data-" + (((object)indexStr++)));
+										graphChart.AddGUIField(GUITable.firstColumnHasNames ? GUITable.cellData[GUITable.maxRows * (GUITable.firstCol - 1) + j - 1] : "Data-" + indexStr++);
 									}
 									// Each piece is value / its column's total * 7, so every stack
 									// is 7 units tall. For example, 2, 3 and 5 give 1.4, 2.1 and
 									// 3.5.
 									intBar = (GameObject)Instantiate(barRef, Vector3.zero, Quaternion.identity);
 									intBar.transform.parent = myTransform;
-									int temp22 = 0;
-									var temp23 = intBar.transform.localRotation;
-									var temp24 = temp23.eulerAngles;
-									temp24.y = temp22;
-									temp23.eulerAngles = temp24;
-									intBar.transform.localRotation = temp23;
+									var rotation = intBar.transform.localRotation;
+									var angles = rotation.eulerAngles;
+									angles.y = 0;
+									rotation.eulerAngles = angles;
+									intBar.transform.localRotation = rotation;
 									((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (i - 1) + j - 1]) / totalValues[i - GUITable.firstCol] * 7);
 									intBar.transform.localPosition = new Vector3(indexX * 1.5f, posZ, 0);
 									graphChart.AddObjectAtIndex(intBar, j - GUITable.firstRow - (!(GUITable.firstRowHasNames) ? 0 : 1));
@@ -487,16 +479,15 @@ public class BarChart : MonoBehaviour
 									}
 									if (indexX == 0)
 									{
-										graphChart.AddGUIField(GUITable.firstRowHasNames ? GUITable.cellData[GUITable.maxRows * (j - 1) + GUITable.firstRow - 1] : "Data-" + (((object)indexStr++)));
+										graphChart.AddGUIField(GUITable.firstRowHasNames ? GUITable.cellData[GUITable.maxRows * (j - 1) + GUITable.firstRow - 1] : "Data-" + indexStr++);
 									}
 									intBar = (GameObject)Instantiate(barRef, Vector3.zero, Quaternion.identity);
 									intBar.transform.parent = myTransform;
-									int temp25 = 0;
-									var temp26 = intBar.transform.localRotation;
-									var temp27 = temp26.eulerAngles;
-									temp27.y = temp25;
-									temp26.eulerAngles = temp27;
-									intBar.transform.localRotation = temp26;
+									var rotation = intBar.transform.localRotation;
+									var angles = rotation.eulerAngles;
+									angles.y = 0;
+									rotation.eulerAngles = angles;
+									intBar.transform.localRotation = rotation;
 									((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (j - 1) + (i - 1)]) / totalValues[i - GUITable.firstRow] * 7);
 									intBar.transform.localPosition = new Vector3(indexX * 1.5f, posZ, 0);
 									graphChart.AddObjectAtIndex(intBar, j - GUITable.firstCol - (!(GUITable.firstColumnHasNames) ? 0 : 1));
@@ -522,19 +513,17 @@ public class BarChart : MonoBehaviour
 				// A +90 degree turn about y maps local x to parent -z and local z to parent +x.
 				// This is why the centring offsets above put the indexZ span on x and the indexX
 				// span on z.
-				int temp28 = 90;
-				var temp29 = myTransform.localRotation;
-				var temp30 = temp29.eulerAngles;
-				temp30.y = temp28;
-				temp29.eulerAngles = temp30;
-				myTransform.localRotation = temp29;
+				var myRotation = myTransform.localRotation;
+				var myAngles = myRotation.eulerAngles;
+				myAngles.y = 90;
+				myRotation.eulerAngles = myAngles;
+				myTransform.localRotation = myRotation;
 				// 3.5 is half the 7-unit height of a full bar. Every path that allows a rebuild
 				// goes through ClearBars, which zeroes the pivot, so the raise is not applied
 				// twice.
-				float temp31 = pivot.localPosition.y + 3.5f;
-				var temp32 = pivot.localPosition;
-				temp32.y = temp31;
-				pivot.localPosition = temp32;
+				var pivotPosition = pivot.localPosition;
+				pivotPosition.y = pivot.localPosition.y + 3.5f;
+				pivot.localPosition = pivotPosition;
 			}
 			else
 			{
@@ -573,7 +562,7 @@ public class BarChart : MonoBehaviour
 	/// Fills maxValue, totalValues and totalValues2 for the current style. It sets isSelectionValid
 	/// to false on the first non-numeric data cell or on any exception.
 	/// </summary>
-	public new void ValidateSelection()
+	public void ValidateSelection()
 	{
 		try
 		{
