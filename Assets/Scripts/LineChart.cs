@@ -140,7 +140,7 @@ public class LineChart : MonoBehaviour
 					{	
 						if (!GUITable.firstRowHasNames)
 						{
-							tempStr = RuntimeServices.op_Addition("Data-", indexStr.ToString());
+							tempStr = "Data-" + indexStr.ToString();
 							if (i != GUITable.firstCol || !GUITable.firstColumnHasNames)
 							{
 								graphChart.AddGUIField (tempStr);
@@ -190,7 +190,7 @@ public class LineChart : MonoBehaviour
 					{	
 						if (!GUITable.firstColumnHasNames)
 						{
-							tempStr = RuntimeServices.op_Addition("Data-", indexStr.ToString());
+							tempStr = "Data-" + indexStr.ToString();
 							if (i != GUITable.firstRow || !GUITable.firstRowHasNames)
 							{
 								graphChart.AddGUIField (tempStr);
@@ -255,7 +255,7 @@ public class LineChart : MonoBehaviour
 					{	
 						if (!GUITable.firstRowHasNames)
 						{
-							tempStr = RuntimeServices.op_Addition("Data-", indexStr.ToString());
+							tempStr = "Data-" + indexStr.ToString();
 							if (i != GUITable.firstCol || !GUITable.firstColumnHasNames)
 							{
 								graphChart.AddGUIField (tempStr);
@@ -296,7 +296,7 @@ public class LineChart : MonoBehaviour
 					{	
 						if (!GUITable.firstColumnHasNames)
 						{
-							tempStr = RuntimeServices.op_Addition("Data-", indexStr.ToString());
+							tempStr = "Data-" + indexStr.ToString();
 							if (i != GUITable.firstRow || !GUITable.firstRowHasNames)
 							{
 								graphChart.AddGUIField (tempStr);
@@ -364,7 +364,7 @@ public class LineChart : MonoBehaviour
 					{	
 						if (!GUITable.firstRowHasNames)
 						{
-							tempStr = RuntimeServices.op_Addition("Data-", indexStr.ToString());
+							tempStr = "Data-" + indexStr.ToString();
 							if (i != GUITable.firstCol || !GUITable.firstColumnHasNames)
 							{
 								graphChart.AddGUIField (tempStr);
@@ -411,7 +411,7 @@ public class LineChart : MonoBehaviour
 					{	
 						if (!GUITable.firstColumnHasNames)
 						{
-							tempStr = RuntimeServices.op_Addition("Data-", indexStr.ToString());
+							tempStr = "Data-" + indexStr.ToString();
 							if (i != GUITable.firstRow || !GUITable.firstRowHasNames)
 							{
 								graphChart.AddGUIField (tempStr);
@@ -479,7 +479,7 @@ public class LineChart : MonoBehaviour
 					{	
 						if (!GUITable.firstRowHasNames)
 						{
-							tempStr = RuntimeServices.op_Addition("Data-", indexStr.ToString());
+							tempStr = "Data-" + indexStr.ToString();
 							if (i != GUITable.firstCol || !GUITable.firstColumnHasNames)
 							{
 								graphChart.AddGUIField (tempStr);
@@ -524,7 +524,7 @@ public class LineChart : MonoBehaviour
 					{	
 						if (!GUITable.firstColumnHasNames)
 						{
-							tempStr = RuntimeServices.op_Addition("Data-", indexStr.ToString());
+							tempStr = "Data-" + indexStr.ToString();
 							if (i != GUITable.firstRow || !GUITable.firstRowHasNames)
 							{
 								graphChart.AddGUIField (tempStr);

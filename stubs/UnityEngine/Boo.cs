@@ -16,7 +16,6 @@ namespace Boo.Lang.Runtime
 		public static bool ToBool(object value) => value is bool b ? b : value != null;
 		public static bool EqualityOperator(object lhs, object rhs) => object.Equals(lhs, rhs);
 		public static float UnboxSingle(object value) => Convert.ToSingle(value, CultureInfo.InvariantCulture);
-		public static string op_Addition(string lhs, string rhs) => lhs + rhs;
 
 		public static object InvokeBinaryOperator(string operatorName, object lhs, object rhs)
 		{
