@@ -654,8 +654,8 @@ public class GUIGraph : MonoBehaviour
 			newCol = materialInfoList[materialIndex].availableColors[colIndex];
 			// How the specular colour follows the palette colour depends on the material slot:
 			// index 0 copies it, 2 and 3 copy it with full alpha, and the others keep the
-			// template's specular colour. For series 1 and up, index 3 copies alpha as well (line
-			// 612).
+			// template's specular colour. For series 1 and up, index 3 copies alpha as well (see
+			// below).
 			if (materialIndex == 0) newSCol = newCol;
 			else if (materialIndex == 2 || materialIndex == 3) {
 				newSCol = newCol;
@@ -686,9 +686,9 @@ public class GUIGraph : MonoBehaviour
 			// The material array copies the renderer's slot count. Slot 0 gets groupMaterial and
 			// slot 1 gets groupMaterial2; any further slots are left null.
 			objMaterials = new Material[(GetRelation(0).myObjects[k] as Component).renderer.materials.Length];
-			objMaterials[0] = GetRelation(0).groupMaterial as Material;
+			objMaterials[0] = GetRelation(0).groupMaterial;
 			if (objMaterials.Length > 1)
-				objMaterials[1] = GetRelation(0).groupMaterial2 as Material;
+				objMaterials[1] = GetRelation(0).groupMaterial2;
 			(GetRelation(0).myObjects[k] as Component).renderer.materials = objMaterials;
 			++k;
 		}
@@ -751,9 +751,9 @@ public class GUIGraph : MonoBehaviour
 			k = 0;
 			while (k < GetRelation(j).myObjects.length) {
 				objMaterials = new Material[(GetRelation(j).myObjects[k] as Component).renderer.materials.Length];
-				objMaterials[0] = GetRelation(j).groupMaterial as Material;
+				objMaterials[0] = GetRelation(j).groupMaterial;
 				if (objMaterials.Length > 1)
-					objMaterials[1] = GetRelation(j).groupMaterial2 as Material;
+					objMaterials[1] = GetRelation(j).groupMaterial2;
 				(GetRelation(j).myObjects[k] as Component).renderer.materials = objMaterials;
 				++k;
 			}
@@ -826,9 +826,9 @@ public class GUIGraph : MonoBehaviour
 			k = 0;
 			while (k < GetRelation(j).myObjects.length) {
 				objMaterials = new Material[(GetRelation(j).myObjects[k] as Component).renderer.materials.Length];
-				objMaterials[0] = GetRelation(j).groupMaterial as Material;
+				objMaterials[0] = GetRelation(j).groupMaterial;
 				if (objMaterials.Length > 1)
-					objMaterials[1] = GetRelation(j).groupMaterial2 as Material;
+					objMaterials[1] = GetRelation(j).groupMaterial2;
 				(GetRelation(j).myObjects[k] as Component).renderer.materials = objMaterials;
 				++k;
 			}
@@ -850,9 +850,9 @@ public class GUIGraph : MonoBehaviour
 		j = 0;
 		while (j < GetRelation(currIndex).myObjects.length) {
 			objMaterials = new Material[(GetRelation(currIndex).myObjects[j] as Component).renderer.materials.Length];
-			objMaterials[0] = GetRelation(currIndex).groupMaterial as Material;
+			objMaterials[0] = GetRelation(currIndex).groupMaterial;
 			if (objMaterials.Length > 1)
-				objMaterials[1] = GetRelation(currIndex).groupMaterial2 as Material;
+				objMaterials[1] = GetRelation(currIndex).groupMaterial2;
 			(GetRelation(currIndex).myObjects[j] as Component).renderer.materials = objMaterials;
 			++j;
 		}
@@ -924,9 +924,9 @@ public class GUIGraph : MonoBehaviour
 		j = 0;
 		while (j < GetRelation(currIndex).myObjects.length) {
 			objMaterials = new Material[(GetRelation(currIndex).myObjects[j] as Component).renderer.materials.Length];
-			objMaterials[0] = GetRelation(currIndex).groupMaterial as Material;
+			objMaterials[0] = GetRelation(currIndex).groupMaterial;
 			if (objMaterials.Length > 1)
-				objMaterials[1] = GetRelation(currIndex).groupMaterial2 as Material;
+				objMaterials[1] = GetRelation(currIndex).groupMaterial2;
 			(GetRelation(currIndex).myObjects[j] as Component).renderer.materials = objMaterials;
 			++j;
 		}
@@ -1189,9 +1189,9 @@ public class GUIGraph : MonoBehaviour
 		// The slot count comes from the root renderer, but the relation records the first renderer
 		// found in children; the two can be different components.
 		objMaterials = new Material[go.renderer.materials.Length];
-		objMaterials[0] = GetRelation(index-1).groupMaterial as Material;
+		objMaterials[0] = GetRelation(index-1).groupMaterial;
 		if (objMaterials.Length > 1)
-			objMaterials[1] = GetRelation(index-1).groupMaterial2 as Material;
+			objMaterials[1] = GetRelation(index-1).groupMaterial2;
 		go.renderer.materials = objMaterials;
 		// Pie pieces are brought up to the stored slice height for the series.
 		if (GUITable.graphType == 1) (go.GetComponent(typeof(PiePiece)) as PiePiece).StartCoroutine((go.GetComponent(typeof(PiePiece)) as PiePiece).ChangeHeight(GetRelation(index-1).pieceHeight));
@@ -1203,9 +1203,9 @@ public class GUIGraph : MonoBehaviour
 		(relations[atIndex] as GraphsBulletRelation).myObjects.Add(go.GetComponentInChildren(typeof(Renderer)) as Renderer);
 		(go.GetComponent(typeof(GraphPiece)) as GraphPiece).SetRelationID(atIndex);
 		objMaterials = new Material[go.renderer.materials.Length];
-		objMaterials[0] = GetRelation(atIndex).groupMaterial as Material;
+		objMaterials[0] = GetRelation(atIndex).groupMaterial;
 		if (objMaterials.Length > 1)
-			objMaterials[1] = GetRelation(atIndex).groupMaterial2 as Material;
+			objMaterials[1] = GetRelation(atIndex).groupMaterial2;
 		go.renderer.materials = objMaterials;
 	}
 
@@ -1315,9 +1315,7 @@ public class GUIGraph : MonoBehaviour
 			// The result of the dialog is used straight away, so this call is expected to block
 			// until the user picks a colour.
 			newCol = GUITable.dialogs.OpenColorDialog(newCol);
-			float newAlpha = newCol.a;
 			if (withAlpha) {
-				newCol.a = newAlpha;
 				GetRelation(currIndex).groupMaterial.color = newCol;
 				GetRelation(currIndex).groupMaterial2.color = newCol;
 				// Slots 0, 2 and 3 have a specular colour that follows the main colour.
@@ -1350,9 +1348,9 @@ public class GUIGraph : MonoBehaviour
 			j = 0;
 			while (j < GetRelation(currIndex).myObjects.length) {
 				objMaterials = new Material[(GetRelation(currIndex).myObjects[j] as Component).renderer.materials.Length];
-				objMaterials[0] = GetRelation(currIndex).groupMaterial as Material;
+				objMaterials[0] = GetRelation(currIndex).groupMaterial;
 				if (objMaterials.Length > 1)
-					objMaterials[1] = GetRelation(currIndex).groupMaterial2 as Material;
+					objMaterials[1] = GetRelation(currIndex).groupMaterial2;
 				(GetRelation(currIndex).myObjects[j] as Component).renderer.materials = objMaterials;
 				++j;
 			}
@@ -1467,9 +1465,9 @@ public class GUIGraph : MonoBehaviour
 				k = 0;
 				while (k < GetRelation(j).myObjects.length) {
 					objMaterials = new Material[(GetRelation(j).myObjects[k] as Component).renderer.materials.Length];
-					objMaterials[0] = GetRelation(j).groupMaterial as Material;
+					objMaterials[0] = GetRelation(j).groupMaterial;
 					if (objMaterials.Length > 1)
-						objMaterials[1] = GetRelation(j).groupMaterial2 as Material;
+						objMaterials[1] = GetRelation(j).groupMaterial2;
 					(GetRelation(j).myObjects[k] as Component).renderer.materials = objMaterials;
 					++k;
 				}
@@ -1608,9 +1606,9 @@ public class GUIGraph : MonoBehaviour
 					objPos = 0;
 					while (objPos < GetRelation(matPos).myObjects.length) {
 						objMaterials = new Material[(GetRelation(matPos).myObjects[objPos] as Component).renderer.materials.Length];
-						objMaterials[0] = GetRelation(matPos).groupMaterial as Material;
+						objMaterials[0] = GetRelation(matPos).groupMaterial;
 						if (objMaterials.Length > 1)
-							objMaterials[1] = GetRelation(matPos).groupMaterial2 as Material;
+							objMaterials[1] = GetRelation(matPos).groupMaterial2;
 						(GetRelation(matPos).myObjects[objPos] as Component).renderer.materials = objMaterials;
 						// The same first piece has its height set once for each renderer in the
 						// series.
