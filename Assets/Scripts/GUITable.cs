@@ -195,13 +195,12 @@ public class GUITable : MonoBehaviour
 	
 	String validChar = "ABCDEFGHIJKLMNOPQRSTUVWXYZAlpha0Alpha1Alpha2Alpha3Alpha4Alpha5Alpha6Alpha7Alpha8Alpha9Keypad0Keypad1Keypad2Keypad3Keypad4Keypad5Keypad6Keypad7Keypad8Keypad9";
 	
-	char[] validResChar;
+	char[] nonNumericChars;
 	
 	public IEnumerator Start()
 	{
 		// Non-numeric chars
-		String validChar = "qwertyuiopasdfghjklçzxcvbnmQWERTYUIOPASDFGHJKLÇZXCVBNM;,:.-_+-*/{}[]\\!\"@£#$%&/()=?¿'";
-		validResChar = validChar.ToCharArray();
+		nonNumericChars = "qwertyuiopasdfghjklçzxcvbnmQWERTYUIOPASDFGHJKLÇZXCVBNM;,:.-_+-*/{}[]\\!\"@£#$%&/()=?¿'".ToCharArray();
 	
 		// Set to view all regions in the application
 		viewCharts = true;
@@ -423,9 +422,7 @@ public class GUITable : MonoBehaviour
 				theCol = focusedCell[0] - 65;
 				theRow = int.Parse(focusedCell.Substring(1));
 				
-				// 12 is the last 0-based column, matching maxColumns = 13, and it has to be
-				// changed together with maxColumns.
-				if((theCol+1) <= 12)
+				if((theCol+1) < maxColumns)
 				{
 					ClearSelected();
 				
@@ -444,8 +441,7 @@ public class GUITable : MonoBehaviour
 				theCol = focusedCell[0] - 65;
 				theRow = int.Parse(focusedCell.Substring(1));
 				
-				// 100 is the last row, matching maxRows.
-				if((theRow+1) <= 100)
+				if((theRow+1) <= maxRows)
 				{
 					ClearSelected();
 				
@@ -686,14 +682,14 @@ public class GUITable : MonoBehaviour
 			editCell = focusedCell;
 		}
 		
-		// Enter commits the edit and moves focus one row down, stopping at row 100.
+		// Enter commits the edit and moves focus one row down, stopping at the last row.
 		if(editCell != String.Empty && myEvent.Equals(Event.KeyboardEvent("return")))
 		{
 			// Change selection with enter key
 			theCol = focusedCell[0] - 65;
 			theRow = int.Parse(focusedCell.Substring(1));
 				
-			if((theRow+1) <= 100)
+			if((theRow+1) <= maxRows)
 			{
 				ClearSelected();
 				
@@ -1042,11 +1038,11 @@ public class GUITable : MonoBehaviour
   	 		strHeight = GUI.TextField(new Rect(110, 40, 70, 30), strHeight, 4);
   	 		
   	 		// Delete not a number chars
-  	 		if(strWidth.IndexOfAny(validResChar) >= 0)
-  	 			strWidth = strWidth.Replace(""+strWidth[strWidth.IndexOfAny(validResChar)], String.Empty);
+  	 		if(strWidth.IndexOfAny(nonNumericChars) >= 0)
+  	 			strWidth = strWidth.Replace(""+strWidth[strWidth.IndexOfAny(nonNumericChars)], String.Empty);
   	 		
-  	 		if(strHeight.IndexOfAny(validResChar) >= 0)
-  	 			strHeight = strHeight.Replace(""+strHeight[strHeight.IndexOfAny(validResChar)], String.Empty);
+  	 		if(strHeight.IndexOfAny(nonNumericChars) >= 0)
+  	 			strHeight = strHeight.Replace(""+strHeight[strHeight.IndexOfAny(nonNumericChars)], String.Empty);
   	 		
   	 		// OK takes effect only when both fields hold a whole number (not empty, no other characters).
   	 		int resWidth, resHeight;
@@ -1146,9 +1142,8 @@ public class GUITable : MonoBehaviour
   	 			for(i = 0; i<reader.RowCount; ++i)
 					for(j = 0; j<reader.ColumnCount; ++j)
 					{
-						// Imported rows and columns are written with the column-major formula. A
-						// file with more than 100 rows or 13 columns would index past the cell
-						// arrays.
+						// Imported rows and columns are written with the column-major formula;
+						// ExcelReader keeps at most maxRows by maxColumns cells.
 						cellData[(maxRows*j) + i] = reader.GetDataAt(i, j);
 						
 						Debug.Log(reader.GetDataAt(i, j));
