@@ -44,7 +44,7 @@ public class LineDrawer : MonoBehaviour {
 		Vector3[] vertices = null;
 		int[] triangles = null;
 		int[] triangles2 = null;
-		int[] normals = null;
+		int[] submesh1Triangles = null;
 		Vector2[] UVs = null;
 		int count = 0;
 		int count2 = 0;
@@ -86,7 +86,7 @@ public class LineDrawer : MonoBehaviour {
 			// The first pass writes both end caps (12 indices) and each later point writes 24. For
 			// 3 points that is 12 + 48 = 60 entries.
 			triangles = new int[(12 + 24 * (points.Length - 1))];
-			normals = new int[(12 + 24 * (points.Length - 1))];
+			submesh1Triangles = new int[(12 + 24 * (points.Length - 1))];
 			
 			count = 0;
 			count3 = 0;
@@ -105,18 +105,18 @@ public class LineDrawer : MonoBehaviour {
 					triangles[count++] = vertices.Length - 1;
 					triangles[count++] = vertices.Length - 2;
 					
-					normals[count3++] = vertices.Length - 8;
-					normals[count3++] = vertices.Length - 5;
-					normals[count3++] = vertices.Length - 7;
-					normals[count3++] = vertices.Length - 8;
-					normals[count3++] = vertices.Length - 6;
-					normals[count3++] = vertices.Length - 5;
-					normals[count3++] = vertices.Length - 4;
-					normals[count3++] = vertices.Length - 3;
-					normals[count3++] = vertices.Length - 1;
-					normals[count3++] = vertices.Length - 4;
-					normals[count3++] = vertices.Length - 1;
-					normals[count3++] = vertices.Length - 2;
+					submesh1Triangles[count3++] = vertices.Length - 8;
+					submesh1Triangles[count3++] = vertices.Length - 5;
+					submesh1Triangles[count3++] = vertices.Length - 7;
+					submesh1Triangles[count3++] = vertices.Length - 8;
+					submesh1Triangles[count3++] = vertices.Length - 6;
+					submesh1Triangles[count3++] = vertices.Length - 5;
+					submesh1Triangles[count3++] = vertices.Length - 4;
+					submesh1Triangles[count3++] = vertices.Length - 3;
+					submesh1Triangles[count3++] = vertices.Length - 1;
+					submesh1Triangles[count3++] = vertices.Length - 4;
+					submesh1Triangles[count3++] = vertices.Length - 1;
+					submesh1Triangles[count3++] = vertices.Length - 2;
 						
 				}
 				else {
@@ -145,30 +145,30 @@ public class LineDrawer : MonoBehaviour {
 					triangles[count++] = i - 1;
 					triangles[count++] = i - 2;
 					 
-					normals[count3++] = points.Length * 4 + i;
-					normals[count3++] = points.Length * 4 + i + 2;
-					normals[count3++] = points.Length * 4 + i - 2;
-					normals[count3++] = points.Length * 4 + i;
-					normals[count3++] = points.Length * 4 + i - 2;
-					normals[count3++] = points.Length * 4 + i - 4;
-					normals[count3++] = i + 1;
-					normals[count3++] = i;
-					normals[count3++] = i - 4;
-					normals[count3++] = i + 1;
-					normals[count3++] = i - 4;
-					normals[count3++] = i - 3;
-					normals[count3++] = points.Length * 4 + i + 3;
-					normals[count3++] = points.Length * 4 + i + 1;
-					normals[count3++] = points.Length * 4 + i - 3;
-					normals[count3++] = points.Length * 4 + i + 3;
-					normals[count3++] = points.Length * 4 + i - 3;
-					normals[count3++] = points.Length * 4 + i - 1;
-					normals[count3++] = i + 2;
-					normals[count3++] = i + 3;
-					normals[count3++] = i - 1;
-					normals[count3++] = i + 2;
-					normals[count3++] = i - 1;
-					normals[count3++] = i - 2;
+					submesh1Triangles[count3++] = points.Length * 4 + i;
+					submesh1Triangles[count3++] = points.Length * 4 + i + 2;
+					submesh1Triangles[count3++] = points.Length * 4 + i - 2;
+					submesh1Triangles[count3++] = points.Length * 4 + i;
+					submesh1Triangles[count3++] = points.Length * 4 + i - 2;
+					submesh1Triangles[count3++] = points.Length * 4 + i - 4;
+					submesh1Triangles[count3++] = i + 1;
+					submesh1Triangles[count3++] = i;
+					submesh1Triangles[count3++] = i - 4;
+					submesh1Triangles[count3++] = i + 1;
+					submesh1Triangles[count3++] = i - 4;
+					submesh1Triangles[count3++] = i - 3;
+					submesh1Triangles[count3++] = points.Length * 4 + i + 3;
+					submesh1Triangles[count3++] = points.Length * 4 + i + 1;
+					submesh1Triangles[count3++] = points.Length * 4 + i - 3;
+					submesh1Triangles[count3++] = points.Length * 4 + i + 3;
+					submesh1Triangles[count3++] = points.Length * 4 + i - 3;
+					submesh1Triangles[count3++] = points.Length * 4 + i - 1;
+					submesh1Triangles[count3++] = i + 2;
+					submesh1Triangles[count3++] = i + 3;
+					submesh1Triangles[count3++] = i - 1;
+					submesh1Triangles[count3++] = i + 2;
+					submesh1Triangles[count3++] = i - 1;
+					submesh1Triangles[count3++] = i - 2;
 					
 					
 				}
@@ -274,11 +274,11 @@ public class LineDrawer : MonoBehaviour {
 		
 		
 			// With two points the counts are fixed. `triangles` gets 24 + 48 + 12 = 84,
-			// `triangles2` gets 12 + 48 = 60, and `normals` gets 12 for the caps plus 12 for the
-			// one side wall, so 24.
+			// `triangles2` gets 12 + 48 = 60, and `submesh1Triangles` gets 12 for the caps plus
+			// 12 for the one side wall, so 24.
 			triangles = new int[(12*4)+36];
 			triangles2 = new int[(12*3)+24];
-			normals = new int[(12*2)];
+			submesh1Triangles = new int[(12*2)];
 		
 			count = 0;
 			count2 = 0;
@@ -324,18 +324,18 @@ public class LineDrawer : MonoBehaviour {
 					triangles2[count2++] = i+3;
 					triangles2[count2++] = i+7;
 					
-					normals[count3++] = vertices.Length - 8;
-					normals[count3++] = vertices.Length - 5;
-					normals[count3++] = vertices.Length - 7;
-					normals[count3++] = vertices.Length - 8;
-					normals[count3++] = vertices.Length - 6;
-					normals[count3++] = vertices.Length - 5;
-					normals[count3++] = vertices.Length - 4;
-					normals[count3++] = vertices.Length - 3;
-					normals[count3++] = vertices.Length - 1;
-					normals[count3++] = vertices.Length - 4;
-					normals[count3++] = vertices.Length - 1;
-					normals[count3++] = vertices.Length - 2;
+					submesh1Triangles[count3++] = vertices.Length - 8;
+					submesh1Triangles[count3++] = vertices.Length - 5;
+					submesh1Triangles[count3++] = vertices.Length - 7;
+					submesh1Triangles[count3++] = vertices.Length - 8;
+					submesh1Triangles[count3++] = vertices.Length - 6;
+					submesh1Triangles[count3++] = vertices.Length - 5;
+					submesh1Triangles[count3++] = vertices.Length - 4;
+					submesh1Triangles[count3++] = vertices.Length - 3;
+					submesh1Triangles[count3++] = vertices.Length - 1;
+					submesh1Triangles[count3++] = vertices.Length - 4;
+					submesh1Triangles[count3++] = vertices.Length - 1;
+					submesh1Triangles[count3++] = vertices.Length - 2;
 				}
 				else {
 					triangles[count++] = i;
@@ -458,18 +458,18 @@ public class LineDrawer : MonoBehaviour {
 				triangles[count++] = i - 1;
 				triangles[count++] = i - 2;
 				
-				normals[count3++] = i + 1;
-				normals[count3++] = i;
-				normals[count3++] = i - 4;
-				normals[count3++] = i + 1;
-				normals[count3++] = i - 4;
-				normals[count3++] = i - 3;
-				normals[count3++] = i + 3;
-				normals[count3++] = i - 2;
-				normals[count3++] = i + 2;
-				normals[count3++] = i + 3;
-				normals[count3++] = i - 1;
-				normals[count3++] = i - 2;
+				submesh1Triangles[count3++] = i + 1;
+				submesh1Triangles[count3++] = i;
+				submesh1Triangles[count3++] = i - 4;
+				submesh1Triangles[count3++] = i + 1;
+				submesh1Triangles[count3++] = i - 4;
+				submesh1Triangles[count3++] = i - 3;
+				submesh1Triangles[count3++] = i + 3;
+				submesh1Triangles[count3++] = i - 2;
+				submesh1Triangles[count3++] = i + 2;
+				submesh1Triangles[count3++] = i + 3;
+				submesh1Triangles[count3++] = i - 1;
+				submesh1Triangles[count3++] = i - 2;
 			}
 			UVs = new Vector2[vertices.Length];
 			for (i=0; i<points.Length; i++) {
@@ -570,11 +570,11 @@ public class LineDrawer : MonoBehaviour {
 		
 			// Index counts for n points: face 0 gives 24, each later point 36, the last point 12
 			// more for its cap, and the n-1 side walls 12 each. That makes 48n-12 in `triangles`;
-			// for example, 5 points give 228. `triangles2` gets 36n-12 and `normals` gets 12n,
-			// which together equal `triangles`.
+			// for example, 5 points give 228. `triangles2` gets 36n-12 and `submesh1Triangles`
+			// gets 12n, which together equal `triangles`.
 			triangles = new int[(132 + 48 * (points.Length - 3))];
 			triangles2= new int[(96 + 36*(points.Length - 3))];
-			normals = new int[(36 + 12 * (points.Length - 3))];
+			submesh1Triangles = new int[(36 + 12 * (points.Length - 3))];
 		
 			count = 0;
 			count2 = 0;
@@ -621,18 +621,18 @@ public class LineDrawer : MonoBehaviour {
 					triangles[count++] = vertices.Length - 1;
 					triangles[count++] = vertices.Length - 2;
 						
-					normals[count3++] = vertices.Length - 8;
-					normals[count3++] = vertices.Length - 5;
-					normals[count3++] = vertices.Length - 7;
-					normals[count3++] = vertices.Length - 8;
-					normals[count3++] = vertices.Length - 6;
-					normals[count3++] = vertices.Length - 5;
-					normals[count3++] = vertices.Length - 4;
-					normals[count3++] = vertices.Length - 3;
-					normals[count3++] = vertices.Length - 1;
-					normals[count3++] = vertices.Length - 4;
-					normals[count3++] = vertices.Length - 1;
-					normals[count3++] = vertices.Length - 2;
+					submesh1Triangles[count3++] = vertices.Length - 8;
+					submesh1Triangles[count3++] = vertices.Length - 5;
+					submesh1Triangles[count3++] = vertices.Length - 7;
+					submesh1Triangles[count3++] = vertices.Length - 8;
+					submesh1Triangles[count3++] = vertices.Length - 6;
+					submesh1Triangles[count3++] = vertices.Length - 5;
+					submesh1Triangles[count3++] = vertices.Length - 4;
+					submesh1Triangles[count3++] = vertices.Length - 3;
+					submesh1Triangles[count3++] = vertices.Length - 1;
+					submesh1Triangles[count3++] = vertices.Length - 4;
+					submesh1Triangles[count3++] = vertices.Length - 1;
+					submesh1Triangles[count3++] = vertices.Length - 2;
 				}
 				else {
 					triangles[count++] = i;
@@ -756,18 +756,18 @@ public class LineDrawer : MonoBehaviour {
 				triangles[count++] = i - 1;
 				triangles[count++] = i - 2;
 				
-				normals[count3++] = i + 1;
-				normals[count3++] = i;
-				normals[count3++] = i - 4;
-				normals[count3++] = i + 1;
-				normals[count3++] = i - 4;
-				normals[count3++] = i - 3;
-				normals[count3++] = i + 3;
-				normals[count3++] = i - 2;
-				normals[count3++] = i + 2;
-				normals[count3++] = i + 3;
-				normals[count3++] = i - 1;
-				normals[count3++] = i - 2;
+				submesh1Triangles[count3++] = i + 1;
+				submesh1Triangles[count3++] = i;
+				submesh1Triangles[count3++] = i - 4;
+				submesh1Triangles[count3++] = i + 1;
+				submesh1Triangles[count3++] = i - 4;
+				submesh1Triangles[count3++] = i - 3;
+				submesh1Triangles[count3++] = i + 3;
+				submesh1Triangles[count3++] = i - 2;
+				submesh1Triangles[count3++] = i + 2;
+				submesh1Triangles[count3++] = i + 3;
+				submesh1Triangles[count3++] = i - 1;
+				submesh1Triangles[count3++] = i - 2;
 			}
 			UVs = new Vector2[vertices.Length];
 			for (i=0; i<points.Length; i++) {
@@ -797,15 +797,15 @@ public class LineDrawer : MonoBehaviour {
 		
 		// Vertices must be assigned before SetTriangles, because Unity rejects indices past the
 		// current vertex count. subMeshCount was set to 2 above so that submesh 1 exists. Submesh
-		// 0 takes `triangles2`, and submesh 1 takes the triangle indices held in `normals`.
+		// 0 takes `triangles2`, and submesh 1 takes `submesh1Triangles`.
 		myMesh.vertices = vertices;
 		myMesh.SetTriangles(triangles2, 0);
-		myMesh.SetTriangles(normals, 1);
+		myMesh.SetTriangles(submesh1Triangles, 1);
 		myMesh.uv = UVs;
-		// This runs after the triangles are set, and before `normales` is read for the tangent
+		// This runs after the triangles are set, and before `normals` is read for the tangent
 		// pass.
 		myMesh.RecalculateNormals();
-		Vector3[] normales = myMesh.normals;
+		Vector3[] normals = myMesh.normals;
 		Vector3[] tempTan = new Vector3[vertices.Length];
 		Vector3[] biTan = new Vector3[vertices.Length];
 		Vector4[] tan = new Vector4[vertices.Length];
@@ -828,8 +828,8 @@ public class LineDrawer : MonoBehaviour {
 		
 		
 		// Tangents are summed over `triangles`, which holds every face of both submeshes; in the
-		// ribbon branch it matches `normals` alone. Each face's UV deltas are solved for the
-		// directions of increasing u (sdir) and v (tdir), and these are added to all three
+		// ribbon branch it matches `submesh1Triangles` alone. Each face's UV deltas are solved for
+		// the directions of increasing u (sdir) and v (tdir), and these are added to all three
 		// corners, so a shared vertex gets the sum over its faces.
 		for (i=0; i<triangles.Length; i+=3) {
 			tri0 = triangles[i];
@@ -872,7 +872,7 @@ public class LineDrawer : MonoBehaviour {
 			
 		}
 		for (i=0; i<tan.Length; i++) {
-			v0 = normales[i];
+			v0 = normals[i];
 			v1 = tempTan[i];
 			
 			// OrthoNormalize makes the summed tangent unit length and perpendicular to the
