@@ -311,7 +311,7 @@ public class BarPiece : MonoBehaviour {
       }
     }
       
-    var genNormals = true;
+    var isOuterPair = true;
     
     Vector2[] uv = new Vector2[56];
     
@@ -323,32 +323,32 @@ public class BarPiece : MonoBehaviour {
       uv[i] = new Vector2(vertices[i].x, vertices[i].z).normalized * 0.06f;
       }
       else{
-        // Here genNormals only alternates between pairs. Inner pairs such as 4-5 get radius 0.07
+        // isOuterPair alternates between pairs. Inner pairs such as 4-5 get radius 0.07
         // and outer pairs such as 6-7 get 0.09.
         if(i % 2 == 0)
-          genNormals =  !genNormals;
+          isOuterPair =  !isOuterPair;
           
-      uv[i] = new Vector2(vertices[i].x, vertices[i].z).normalized * ((genNormals == false? 0.07f: 0.09f));
+      uv[i] = new Vector2(vertices[i].x, vertices[i].z).normalized * ((isOuterPair == false? 0.07f: 0.09f));
       }
       
    }  
     
-    float ourUPos = 0;
+    float ourVPos = 0;
     
     
    // The walls get v offsets of 0, 0.2, 0.4 and 0.2. U spans endY × 0.1, so the texture stretches
    // with height; for example, endY = 2 gives u from 0 to 0.2.
    for(i=40;i < 56;i+= 4)
   {        
-       uv[i] = new Vector2(0, ourUPos);
-       uv[i+1] = new Vector2(0, 0.05f + ourUPos);
-       uv[i+2] = new Vector2(endY*0.1f, ourUPos);
-       uv[i+3] = new Vector2(endY*0.1f, 0.05f + ourUPos);
+       uv[i] = new Vector2(0, ourVPos);
+       uv[i+1] = new Vector2(0, 0.05f + ourVPos);
+       uv[i+2] = new Vector2(endY*0.1f, ourVPos);
+       uv[i+3] = new Vector2(endY*0.1f, 0.05f + ourVPos);
        
        if(i < 48)
-         ourUPos += 0.2f;
+         ourVPos += 0.2f;
        else
-         ourUPos -= 0.2f;
+         ourVPos -= 0.2f;
   }
  
  myMesh.vertices = vertices;
