@@ -27,7 +27,7 @@ public class GUIInstructions : MonoBehaviour
 		// Measured once at start with the same style and 550 width as the text area, so the scroll
 		// content fits the wrapped text; if the text or style changes later, the height goes
 		// stale.
-		textheight = (int) CustomTextBox.CalcHeight(content, (float) 550);
+		textheight = (int) CustomTextBox.CalcHeight(content, 550);
 	}
 
 	public virtual void OnGUI()
@@ -35,10 +35,10 @@ public class GUIInstructions : MonoBehaviour
 		GUI.skin = skinrest;
 		// Viewport is 600x400 centred on screen, wider than the 550 content, so only vertical
 		// scrolling appears.
-		scrollViewVector = GUI.BeginScrollView(new Rect((float) ((Screen.width / 2) - 300), (float) ((Screen.height / 2) - 200), (float) 600, (float) 400), scrollViewVector, new Rect((float) 0, (float) 0, (float) 550, (float) textheight));
+		scrollViewVector = GUI.BeginScrollView(new Rect((Screen.width / 2) - 300, (Screen.height / 2) - 200, 600, 400), scrollViewVector, new Rect(0, 0, 550, textheight));
 		// Content rect must match the one passed to BeginScrollView, or text is clipped or extra
 		// blank space scrolls.
-		GUI.TextArea(new Rect((float) 0, (float) 0, (float) 550, (float) textheight), instructions, CustomTextBox);
+		GUI.TextArea(new Rect(0, 0, 550, textheight), instructions, CustomTextBox);
 		GUI.EndScrollView();
 	}
 }

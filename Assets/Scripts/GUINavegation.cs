@@ -25,7 +25,7 @@ public class GUINavegation : MonoBehaviour
 		loadedLevelStr = Application.loadedLevelName;
 		//Menú
 		GUI.skin = skinleft;
-		if (GUI.Button(new Rect((float) ((Screen.width / 2) - 160), (float) 0, (float) 80, (float) 30), options[0]))
+		if (GUI.Button(new Rect((Screen.width / 2) - 160, 0, 80, 30), options[0]))
 		{
 			GUITable.selectedOption = 0;
 			// Data and Chart only switch the option when already in the Editor, avoiding a reload
@@ -34,13 +34,13 @@ public class GUINavegation : MonoBehaviour
 				Application.LoadLevel("Editor");
 		}
 		GUI.skin = skincenter;
-		if (GUI.Button(new Rect((float) ((Screen.width / 2) - 80), (float) 0, (float) 80, (float) 30), options[1]))
+		if (GUI.Button(new Rect((Screen.width / 2) - 80, 0, 80, 30), options[1]))
 		{
 			GUITable.selectedOption = 1;
 			if (loadedLevelStr != "Editor")
 				Application.LoadLevel("Editor");
 		}
-		if (GUI.Button(new Rect((float) (Screen.width / 2), (float) 0, (float) 80, (float) 30), options[2]))
+		if (GUI.Button(new Rect(Screen.width / 2, 0, 80, 30), options[2]))
 		{
 			GUITable.selectedOption = 2;
 			// Set before loading a scene; reset and read elsewhere.
@@ -48,7 +48,7 @@ public class GUINavegation : MonoBehaviour
 			Application.LoadLevel("Instructions");
 		}
 		GUI.skin = skinright;
-		if (GUI.Button(new Rect((float) ((Screen.width / 2) + 80), (float) 0, (float) 80, (float) 30), options[3]))
+		if (GUI.Button(new Rect((Screen.width / 2) + 80, 0, 80, 30), options[3]))
 		{
 			GUITable.selectedOption = 3;
 			hasMoved = true;
@@ -59,19 +59,19 @@ public class GUINavegation : MonoBehaviour
 		// The single-cell SelectionGrid redraws the active tab over its button so it appears
 		// selected; the skin must match that button's position.
 		if (loadedLevelStr == "Editor" && GUITable.selectedOption == 0)
-			GUI.SelectionGrid(new Rect((float) ((Screen.width / 2) - 160), (float) 0, (float) 80, (float) 30), 0, new string[] {options[0]}, 1);
+			GUI.SelectionGrid(new Rect((Screen.width / 2) - 160, 0, 80, 30), 0, new string[] {options[0]}, 1);
 		GUI.skin = skincenter;
 		if (loadedLevelStr == "Editor" && GUITable.selectedOption == 1)
-			GUI.SelectionGrid(new Rect((float) ((Screen.width / 2) - 80), (float) 0, (float) 80, (float) 30), 0, new string[] {options[1]}, 1);
+			GUI.SelectionGrid(new Rect((Screen.width / 2) - 80, 0, 80, 30), 0, new string[] {options[1]}, 1);
 		if (loadedLevelStr == "Instructions")
-			GUI.SelectionGrid(new Rect((float) (Screen.width / 2), (float) 0, (float) 80, (float) 30), 0, new string[] {options[2]}, 1);
+			GUI.SelectionGrid(new Rect(Screen.width / 2, 0, 80, 30), 0, new string[] {options[2]}, 1);
 		GUI.skin = skinright;
 		if (loadedLevelStr == "About")
-			GUI.SelectionGrid(new Rect((float) ((Screen.width / 2) + 80), (float) 0, (float) 80, (float) 30), 0, new string[] {options[3]}, 1);
+			GUI.SelectionGrid(new Rect((Screen.width / 2) + 80, 0, 80, 30), 0, new string[] {options[3]}, 1);
 		GUI.skin = skinalone;
 		// Offered only on the Instructions screen and only while fullscreen.
 		if (loadedLevelStr == options[2] && Screen.fullScreen)
-			if (GUI.Button(new Rect(Camera.main.pixelRect.width / 2 - 60, Camera.main.pixelRect.height - 30, (float) 120, (float) 30), "Windowed Mode"))
+			if (GUI.Button(new Rect(Camera.main.pixelRect.width / 2 - 60, Camera.main.pixelRect.height - 30, 120, 30), "Windowed Mode"))
 				Screen.SetResolution(800, 600, false);
 	}
 

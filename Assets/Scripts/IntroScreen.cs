@@ -6,8 +6,6 @@ public class IntroScreen : UnityEngine.MonoBehaviour {
     public UnityEngine.MovieTexture MyVideoTexture;
     [System.NonSerialized]
     public static bool allchecks;
-    public IntroScreen() {
-    }
     public void Start() {
         IntroScreen.allchecks = false;
         GUIAbout.macappstore = true;
@@ -34,6 +32,6 @@ public class IntroScreen : UnityEngine.MonoBehaviour {
             UnityEngine.Application.LoadLevel("Editor");
     }
     public void OnGUI() {
-        UnityEngine.GUI.Box(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 300), (float)(UnityEngine.Screen.height / 2 - 200), 600f, 400f), this.MyVideoTexture);
+        UnityEngine.GUI.Box(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 300, UnityEngine.Screen.height / 2 - 200, 600f, 400f), this.MyVideoTexture);
     }
 }
