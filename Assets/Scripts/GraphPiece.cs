@@ -7,8 +7,6 @@ public class GraphPiece : UnityEngine.MonoBehaviour {
     private int relationID;
     private GUIGraph myManager;
     private float offsetTime;
-    public GraphPiece() {
-    }
     public void Start() {
         this.myManager = (GUIGraph)UnityEngine.GameObject.Find("Charter").GetComponent(typeof(GUIGraph));
     }
@@ -23,12 +21,12 @@ public class GraphPiece : UnityEngine.MonoBehaviour {
     /// </summary>
     public System.Collections.IEnumerator CheckDoubleClick() {
         this.offsetTime = UnityEngine.Time.time + 0.2f;
-        while ((double)UnityEngine.Time.time < (double)this.offsetTime) {
+        while (UnityEngine.Time.time < this.offsetTime) {
             if (UnityEngine.Input.GetMouseButton(0)) {
                 this.myManager.EditMaterial(this.relationID);
                 break;
             }
-            yield return (object)null;
+            yield return null;
         }
     }
 }

@@ -11,8 +11,6 @@ public class SphereControl : UnityEngine.MonoBehaviour {
     private UnityEngine.Vector3 offsetVect;
     private UnityEngine.Vector3 origPos;
     private bool isToDrag;
-    public SphereControl() {
-    }
     public void Start() {
         this.myTransform = base.transform;
         this.myCamera = UnityEngine.Camera.main;
@@ -26,7 +24,7 @@ public class SphereControl : UnityEngine.MonoBehaviour {
         this.myTransform.localPosition = this.origPos * this.myCamera.orthographicSize * 0.2f;
         UnityEngine.Vector3 v = this.myTransform.localPosition;
         // Only x and y are scaled with zoom. Depth stays at the stored z.
-        v.z = v.z = this.origPos.z;
+        v.z = this.origPos.z;
         this.myTransform.localPosition = v;
     }
     public void OnMouseDown() {
@@ -46,9 +44,9 @@ public class SphereControl : UnityEngine.MonoBehaviour {
         this.origPos = this.myTransform.localPosition;
     }
     public void OnMouseUp() {
-        // Ignores a move of 0.1 or less, so a plain click does not rewrite the stored position.
+        // Ignores a move of less than 0.1, so a plain click does not rewrite the stored position.
         // Otherwise the drop point is converted back to zoom-independent units.
-        if ((double)UnityEngine.Vector3.Distance(this.myTransform.localPosition, this.origPos * this.myCamera.orthographicSize * 0.2f) > 0.100000001490116) {
+        if (UnityEngine.Vector3.Distance(this.myTransform.localPosition, this.origPos * this.myCamera.orthographicSize * 0.2f) >= 0.1f) {
             this.origPos = this.myTransform.localPosition / (this.myCamera.orthographicSize * 0.2f);
             this.origPos.z = this.myTransform.localPosition.z;
         }
