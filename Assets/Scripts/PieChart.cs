@@ -22,7 +22,7 @@ public class PieChart : MonoBehaviour {
     private float tempAngle;
     private float tempValue;
     private int i;
-    private int tempIndex;
+    private int valueIndex;
     private int indexStr;
 
     public virtual void Start () {
@@ -59,7 +59,7 @@ public class PieChart : MonoBehaviour {
     public virtual IEnumerator BuildPie() {
         graphChart.ResetGraph();
         imActive = true;
-        // Must run before the loops: it sets totalValue, isByRow and tempIndex, which they read.
+        // Must run before the loops: it sets totalValue, isByRow and valueIndex, which they read.
         ValidateSelection();
         tempAngle = 0;
         indexStr = 0;
@@ -101,7 +101,7 @@ public class PieChart : MonoBehaviour {
                             tempStr = "Data-" + indexStr.ToString();
                         }
                         indexStr ++;
-                        tempValue = UnityBuiltins.parseFloat(GUITable.cellData[((tempIndex-1)*GUITable.maxRows)+i-1])/totalValue;
+                        tempValue = UnityBuiltins.parseFloat(GUITable.cellData[((valueIndex-1)*GUITable.maxRows)+i-1])/totalValue;
                         tempAngle += 360 * tempValue;
                         graphChart.AddGUIField(tempStr);
                         ((PiePiece)intPiece.GetComponent(typeof(PiePiece))).endAngle = tempAngle;
@@ -121,7 +121,7 @@ public class PieChart : MonoBehaviour {
                             tempStr = "Data-" + indexStr.ToString();
                         }
                         indexStr ++;
-                        tempValue = UnityBuiltins.parseFloat(GUITable.cellData[((i-1)*GUITable.maxRows)+tempIndex-1])/totalValue;
+                        tempValue = UnityBuiltins.parseFloat(GUITable.cellData[((i-1)*GUITable.maxRows)+valueIndex-1])/totalValue;
                         tempAngle += 360 * tempValue;
                         graphChart.AddGUIField(tempStr);
                         ((PiePiece)intPiece.GetComponent(typeof(PiePiece))).endAngle = tempAngle;
@@ -138,10 +138,9 @@ public class PieChart : MonoBehaviour {
             myTransform.localPosition = Vector3.up * 0.15f;
             // The offset is added to the pivot's current height. ClearPie puts the pivot back at
             // zero, so the offset does not build up across rebuilds.
-            var tempY = pivot.localPosition.y + 0.65f;
-            Vector3 tempVector = pivot.localPosition;
-            tempVector.y = tempY;
-            pivot.localPosition = tempVector;
+            Vector3 pivotPosition = pivot.localPosition;
+            pivotPosition.y = pivot.localPosition.y + 0.65f;
+            pivot.localPosition = pivotPosition;
         } else {
             GUITable.dialogs.SetWarnMessage("Error while looking for data to chart. Please go to the Data tab and verify titles and numbers. Then select the area to chart before going to the Chart tab. Some charts do not accept multi dimensional data.", Dialogs.MessageButtons.Ok);
         }
@@ -170,7 +169,7 @@ public class PieChart : MonoBehaviour {
         totalValue = 0;
         isSelectionValid = true;
         isByRow = true;
-        tempIndex = 0;
+        valueIndex = 0;
 
         if (GUITable.isCustomSelection) {
             i = 0;
@@ -185,12 +184,12 @@ public class PieChart : MonoBehaviour {
                 i ++;
             }
         } else if (GUITable.lastCol == GUITable.firstCol || (GUITable.firstColumnHasNames && (GUITable.lastCol - GUITable.firstCol) == 1)) {
-            // tempIndex is the 1-based column or row that holds the values, past the names column
+            // valueIndex is the 1-based column or row that holds the values, past the names column
             // or row if there is one.
-            tempIndex = (!GUITable.firstColumnHasNames) ? GUITable.firstCol : GUITable.firstCol + 1;
+            valueIndex = (!GUITable.firstColumnHasNames) ? GUITable.firstCol : GUITable.firstCol + 1;
             i = GUITable.firstRow;
             while (i <= GUITable.lastRow) {
-                if (!ValueHelper.IsDouble(GUITable.cellData[(GUITable.maxRows*(tempIndex-1))+i-1])) {
+                if (!ValueHelper.IsDouble(GUITable.cellData[(GUITable.maxRows*(valueIndex-1))+i-1])) {
                     // A non-numeric first cell is allowed only as a title when the first row holds
                     // names. It is skipped and left out of the total.
                     if (i == GUITable.firstRow && GUITable.firstRowHasNames) {
@@ -200,16 +199,16 @@ public class PieChart : MonoBehaviour {
                     isSelectionValid = false;
                     return;
                 }
-                totalValue += UnityBuiltins.parseFloat(GUITable.cellData[(GUITable.maxRows*(tempIndex-1))+i-1]);
+                totalValue += UnityBuiltins.parseFloat(GUITable.cellData[(GUITable.maxRows*(valueIndex-1))+i-1]);
 
                 i ++;
             }
         } else if (GUITable.lastRow == GUITable.firstRow || (GUITable.firstRowHasNames && (GUITable.lastRow - GUITable.firstRow) == 1)) {
             isByRow = false;
-            tempIndex = (!GUITable.firstRowHasNames) ? GUITable.firstRow : GUITable.firstRow + 1;
+            valueIndex = (!GUITable.firstRowHasNames) ? GUITable.firstRow : GUITable.firstRow + 1;
             i = GUITable.firstCol;
             while (i <= GUITable.lastCol) {
-                if (!ValueHelper.IsDouble(GUITable.cellData[(GUITable.maxRows*(i-1))+tempIndex-1])) {
+                if (!ValueHelper.IsDouble(GUITable.cellData[(GUITable.maxRows*(i-1))+valueIndex-1])) {
                     if (i == GUITable.firstCol && GUITable.firstColumnHasNames) {
                         i ++;
                         continue;
@@ -217,7 +216,7 @@ public class PieChart : MonoBehaviour {
                     isSelectionValid = false;
                     return;
                 }
-                totalValue += UnityBuiltins.parseFloat(GUITable.cellData[(GUITable.maxRows*(i-1))+tempIndex-1]);
+                totalValue += UnityBuiltins.parseFloat(GUITable.cellData[(GUITable.maxRows*(i-1))+valueIndex-1]);
 
                 i ++;
             }
