@@ -160,7 +160,7 @@ public class FieldController : MonoBehaviour
 			fontIndex--;
 			// Wraps around: stepping back from the first font selects the last one.
 			if (fontIndex<0) fontIndex = fontDepo.mFontNames.Length-1;
-			StartCoroutine(UpdateField2());
+			StartCoroutine(UpdateFont());
 		}
 
 		GUI.Label(new Rect(130, 75, 145, 20), fontDepo.mFontNames[fontIndex]);
@@ -169,7 +169,7 @@ public class FieldController : MonoBehaviour
 		if (GUI.Button(new Rect(280, 75, 20, 20), ">")) {
 			fontIndex++;
 			if (fontIndex>=fontDepo.mFontNames.Length) fontIndex = 0;
-			StartCoroutine(UpdateField2());
+			StartCoroutine(UpdateFont());
 		}
 
 		// select font size
@@ -207,13 +207,13 @@ public class FieldController : MonoBehaviour
 			// Style index: 0 normal, 1 bold, 2 italic, 3 bold italic; it is added to 4*fontIndex
 			// in FontDepo.
 			fontStyle = (isItalic ? 2 : 0)+(isBold ? 1 : 0);
-			StartCoroutine(UpdateField2());
+			StartCoroutine(UpdateFont());
 		}
 
 		if (GUI.Button(new Rect(165, 135, 65, 25), fontStyles[2], isItalic ? horizontalStyles2[2] : horizontalStyles[2])) {
 			isItalic = !isItalic;
 			fontStyle = (isItalic ? 2 : 0)+(isBold ? 1 : 0);
-			StartCoroutine(UpdateField2());
+			StartCoroutine(UpdateFont());
 		}
 
 		// select font color
@@ -247,7 +247,7 @@ public class FieldController : MonoBehaviour
 			isBold = wasBold;
 			isItalic = wasItalic;
 			isToEdit = false;
-			StartCoroutine(UpdateField2());
+			StartCoroutine(UpdateFont());
 		}
 
 		// delete this field
@@ -320,7 +320,7 @@ public class FieldController : MonoBehaviour
 	}
 
 	// update field with a new font
-	public virtual IEnumerator UpdateField2() {
+	public virtual IEnumerator UpdateFont() {
 		myTextControl.Font = fontDepo.GetFont(fontIndex, fontStyle);
 		myRenderer.material.mainTexture = fontDepo.GetFontTexture(fontIndex, fontStyle);
 		yield return new WaitForSeconds(0.1f);
