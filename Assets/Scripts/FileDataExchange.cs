@@ -152,8 +152,8 @@ public class GraphFile {
 		string[] fileDataLines = fileAllData.Split('\n');
 		string[] strData = null;
 		// The field lines follow END_TABLE, whose line number is the table's column count.
-		int t = fileAllData.Substring(0, Math.Max(fileAllData.IndexOf("END_TABLE"), 0)).Split('\n').Length - 1;
-		loadSuccessful = (fileDataLines.Length >= t + 22);
+		int endTableLine = fileAllData.Substring(0, Math.Max(fileAllData.IndexOf("END_TABLE"), 0)).Split('\n').Length - 1;
+		loadSuccessful = (fileDataLines.Length >= endTableLine + 22);
 		
 		if (!loadSuccessful) return;
 		
@@ -161,34 +161,34 @@ public class GraphFile {
 		// back in the same flat, column-major order that SetData read from celldata. A cell
 		// holding a comma or a line break would split into extra cells.
 		tableData = fileAllData.Substring(0, fileAllData.IndexOf("END_TABLE")).Trim().Replace("\n", ",").Split(',');
-		// Field lines are read at fixed offsets from END_TABLE (line t), so graphType is line t + 1.
+		// Field lines are read at fixed offsets from the END_TABLE line, so graphType is the line after it.
 		// The order here must match the order of writes in Save.
-		graphType = int.Parse(fileDataLines[t + 1]);
-		firstColumn = int.Parse(fileDataLines[t + 2]);
-		lastColumn = int.Parse(fileDataLines[t + 3]);
-		firstRow = int.Parse(fileDataLines[t + 4]);
-		lastRow = int.Parse(fileDataLines[t + 5]);
-		isCustomSelection = bool.Parse(fileDataLines[t + 6]);
-		isVertical = bool.Parse(fileDataLines[t + 7]);
-		firstRowHasNames = bool.Parse(fileDataLines[t + 8]);
-		firstColumnHasNames = bool.Parse(fileDataLines[t + 9]);
-		isMultipleMaterial = bool.Parse(fileDataLines[t + 10]);
-		strData = fileDataLines[t + 11].Split('*');
+		graphType = int.Parse(fileDataLines[endTableLine + 1]);
+		firstColumn = int.Parse(fileDataLines[endTableLine + 2]);
+		lastColumn = int.Parse(fileDataLines[endTableLine + 3]);
+		firstRow = int.Parse(fileDataLines[endTableLine + 4]);
+		lastRow = int.Parse(fileDataLines[endTableLine + 5]);
+		isCustomSelection = bool.Parse(fileDataLines[endTableLine + 6]);
+		isVertical = bool.Parse(fileDataLines[endTableLine + 7]);
+		firstRowHasNames = bool.Parse(fileDataLines[endTableLine + 8]);
+		firstColumnHasNames = bool.Parse(fileDataLines[endTableLine + 9]);
+		isMultipleMaterial = bool.Parse(fileDataLines[endTableLine + 10]);
+		strData = fileDataLines[endTableLine + 11].Split('*');
 		// Floats are written and parsed with the current culture, so a file reads back correctly
 		// only under a culture with the same decimal separator.
 		backGroundColor = new float[] { float.Parse(strData[0]), float.Parse(strData[1]), float.Parse(strData[2]), float.Parse(strData[3]) };
-		strData = fileDataLines[t + 12].Split('*');
+		strData = fileDataLines[endTableLine + 12].Split('*');
 		lightColor = new float[] { float.Parse(strData[0]), float.Parse(strData[1]), float.Parse(strData[2]), float.Parse(strData[3]) };
-		lightIntensity = float.Parse(fileDataLines[t + 13]);
-		cubemapIndex = int.Parse(fileDataLines[t + 14]);
-		planeIndex = int.Parse(fileDataLines[t + 15]);
-		camX = float.Parse(fileDataLines[t + 16]);
-		camY = float.Parse(fileDataLines[t + 17]);
-		camD = float.Parse(fileDataLines[t + 18]);
-		cameraSpeed = float.Parse(fileDataLines[t + 19]);
-		animationData = int.Parse(fileDataLines[t + 20]);
-		graphStyle = int.Parse(fileDataLines[t + 21]);
-		int j = t + 22;
+		lightIntensity = float.Parse(fileDataLines[endTableLine + 13]);
+		cubemapIndex = int.Parse(fileDataLines[endTableLine + 14]);
+		planeIndex = int.Parse(fileDataLines[endTableLine + 15]);
+		camX = float.Parse(fileDataLines[endTableLine + 16]);
+		camY = float.Parse(fileDataLines[endTableLine + 17]);
+		camD = float.Parse(fileDataLines[endTableLine + 18]);
+		cameraSpeed = float.Parse(fileDataLines[endTableLine + 19]);
+		animationData = int.Parse(fileDataLines[endTableLine + 20]);
+		graphStyle = int.Parse(fileDataLines[endTableLine + 21]);
+		int j = endTableLine + 22;
 		// This test comes first because "END_MAT_DATA" also contains "MAT_DATA". Any other line
 		// containing MAT_DATA, including a material whose name contains it, is skipped as the
 		// header.
