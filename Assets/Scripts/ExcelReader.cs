@@ -1,4 +1,4 @@
-// The project's table import reader (its source is not among these files): the first sheet of a CSV, XLS or XLSX file.
+// The table import reader: the first sheet of a CSV, XLS or XLSX file.
 using System;
 using System.Globalization;
 using System.IO;

@@ -1,4 +1,4 @@
-// The project's pie slice (its source is not among these files), built like BarPiece.
+// A pie slice, built like BarPiece.
 using System;
 using System.Collections;
 using UnityEngine;

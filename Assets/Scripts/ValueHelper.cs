@@ -1,4 +1,4 @@
-// The project's value test for table cells (its source is not among these files).
+// The value test for table cells.
 using System.Globalization;
 
 public static class ValueHelper
