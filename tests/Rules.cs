@@ -1,4 +1,4 @@
-// Tests of the rules the jobs rest on: selection checks, chart geometry, the .3dc file, import, menus, licence.
+// Tests of the rules the features rest on: selection checks, chart geometry, the .3dc file, import, menus, licence.
 using System.IO;
 using System.Linq;
 using System.Text;

@@ -1,15 +1,15 @@
-// One test per job of jobs.md, driven through the player's commands.
+// One test per feature, driven through the player's commands.
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Jobs
+public class Features
 {
 	static readonly string web = Path.Combine(Session.Root, "stubs", "web");
 
 	[Fact]
-	public void Job01_IntroOpensEditor()
+	public void IntroOpensEditor()
 	{
 		using Session s = new Session();
 		s.Do("wait 1");
@@ -21,7 +21,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job02_AppStoreQuitsWithoutReceipt()
+	public void AppStoreQuitsWithoutReceipt()
 	{
 		// Before Mac OS X 10.6.6 Validator.Start quits at once; later, with no receipt, it quits with exit code 173.
 		foreach ((string os, int code) in new[] { ("Mac OS X 10.6.5", 0), ("Mac OS X 10.9.5", 173) })
@@ -36,7 +36,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job03_UpdateIsWrittenAndInstalled()
+	public void UpdateIsWrittenAndInstalled()
 	{
 		// Both platforms write the update as Data/Data.zip in the program's folder (the data folder's parent).
 		foreach ((RuntimePlatform platform, string zip) in new[] { (RuntimePlatform.WindowsPlayer, "WData.zip"), (RuntimePlatform.OSXPlayer, "Data.zip") })
@@ -52,7 +52,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job03_NewMajorVersionOffersDownload()
+	public void NewMajorVersionOffersDownload()
 	{
 		using Session s = new Session();
 		string copy = s.InDir("web");
@@ -71,7 +71,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job04_Tabs()
+	public void Tabs()
 	{
 		using Session s = Session.Editor();
 		s.Do("click \"Chart\"");
@@ -88,7 +88,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job05_TypeEnterArrowsDelete()
+	public void TypeEnterArrowsDelete()
 	{
 		using Session s = Session.Editor();
 		s.Do($"click {Session.Cell("A1")}\ntype 7\nkey return\nclick {Session.Cell("A1")}\ntype 42\nkey return");
@@ -104,7 +104,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job06_SelectColumnRowRangeAndCells()
+	public void SelectColumnRowRangeAndCells()
 	{
 		using Session s = Session.Editor();
 		// Shift+click before any cell was clicked takes the clicked cell as the anchor.
@@ -127,7 +127,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job07_TitleToggles()
+	public void TitleToggles()
 	{
 		using Session s = Session.Editor();
 		s.Do("click \"Titles on First Row\"");
@@ -139,7 +139,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job08_FileMenu()
+	public void FileMenu()
 	{
 		using Session s = Session.Editor();
 		s.Import("sales.csv");
@@ -157,7 +157,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job08_FileKeys()
+	public void FileKeys()
 	{
 		using Session s = Session.Editor();
 		s.Do("key ctrl+i\n" + Session.Csv("sales.csv"));
@@ -174,7 +174,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job08_MacMenuKeys()
+	public void MacMenuKeys()
 	{
 		using Session s = Session.Editor(RuntimePlatform.OSXPlayer);
 		s.Do("key cmd+i\n" + Session.Csv("sales.csv") + $"\nclick {Session.Cell("C2")}\nkey cmd+shift+s\nfirst.3dc\nkey cmd+n");
@@ -185,7 +185,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job09_SavedChartOpensAgain()
+	public void SavedChartOpensAgain()
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
@@ -213,7 +213,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job10_ResolutionMenuAndCustom()
+	public void ResolutionMenuAndCustom()
 	{
 		using Session s = Session.Editor();
 		s.Do("menu 1280 x 1024");
@@ -229,7 +229,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job11_ToolsMenuHidesPanels()
+	public void ToolsMenuHidesPanels()
 	{
 		using Session s = Session.Editor();
 		s.Do("click \"Chart\"\nmenu Scene\nmenu Charts\nmenu Materials\nmenu Animations");
@@ -241,7 +241,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job12_EachChartTypeBuildsItsPieces()
+	public void EachChartTypeBuildsItsPieces()
 	{
 		using Session s = Session.Editor();
 		s.Import("sales.csv");
@@ -258,7 +258,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job13_TextSelectionIsRefused()
+	public void TextSelectionIsRefused()
 	{
 		using Session s = Session.Editor();
 		s.Import("sales.csv");
@@ -268,7 +268,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job14_SwapAxis()
+	public void SwapAxis()
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
@@ -286,7 +286,7 @@ public class Jobs
 	static int Series() => Enumerable.Range(0, GUIGraph.relations.length).Count(i => ((GraphsBulletRelation)GUIGraph.relations[i]).myObjects.length > 0);
 
 	[Fact]
-	public void Job15_BackgroundAndLight()
+	public void BackgroundAndLight()
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
@@ -304,7 +304,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job16_FloorsAndReflectionMaps()
+	public void FloorsAndReflectionMaps()
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
@@ -322,7 +322,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job17_NewTextAndTitles()
+	public void NewTextAndTitles()
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
@@ -337,7 +337,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job18_EditAndDragTexts()
+	public void EditAndDragTexts()
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
@@ -360,7 +360,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job19_MaterialsForAllSeries()
+	public void MaterialsForAllSeries()
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
@@ -382,7 +382,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job20_OneSeriesProperties()
+	public void OneSeriesProperties()
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
@@ -404,7 +404,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job21_CameraKeysWheelAndDrag()
+	public void CameraKeysWheelAndDrag()
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
@@ -423,7 +423,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job22_AnimationsTest()
+	public void AnimationsTest()
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
@@ -448,7 +448,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job23_ExportImage()
+	public void ExportImage()
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
@@ -458,7 +458,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job24_ExportVideoWindows()
+	public void ExportVideoWindows()
 	{
 		using Session s = Session.Editor();
 		s.SalesChart();
@@ -470,7 +470,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job24_ExportVideoMac()
+	public void ExportVideoMac()
 	{
 		using Session s = Session.Editor(RuntimePlatform.OSXPlayer);
 		s.SalesChart();
@@ -484,7 +484,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job25_WatermarkOnChartTab()
+	public void WatermarkOnChartTab()
 	{
 		using Session s = Session.Editor();
 		Assert.False(Session.Shows("watermark"));
@@ -493,7 +493,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job26_InstructionsScrollAndWindowedMode()
+	public void InstructionsScrollAndWindowedMode()
 	{
 		using (Session s = Session.Editor())
 		{
@@ -511,7 +511,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job27_AboutRefusesKeys()
+	public void AboutRefusesKeys()
 	{
 		using Session s = Session.Editor();
 		s.Do("click \"About\"\nwait 0.5\nclick 512 269\ntype user@example.com\nclick 512 339\ntype ABCDE-FGHIJ-KLMNO-PQRST-UVWXY-Z1234\nclick \"Unlock\"");
@@ -525,7 +525,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job28_QuitWithUnsavedChangesAsks()
+	public void QuitWithUnsavedChangesAsks()
 	{
 		using Session s = Session.Editor();
 		// A cancelled Save As leaves the changes unsaved.
