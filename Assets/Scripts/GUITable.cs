@@ -131,7 +131,7 @@ public class GUITable : MonoBehaviour
 	private String[] options = new String[] {"Data", "Chart", "Instructions", "About"};
 
 	String[] graphs = new String[] {"Bars","Stacked Bars", "Percent. Bars", "Pie", "Line", "Area", "Stacked Area","Percent. Area"};
-	String[] graphs2 = new String[] {"Bars","Stacked Bars", "Percentage Bars", "Pie", "Line", "Area", "Stacked Area","Percentage Area"};
+	String[] graphMenuNames = new String[] {"Bars","Stacked Bars", "Percentage Bars", "Pie", "Line", "Area", "Stacked Area","Percentage Area"};
 	
 	String[] barStyles = new String[] {"Normal Bars", "Stacked Bars", "Percentage Bars"};
 	String[] lineStyles = new String[] {"Normal Area", "Stacked Area", "Percentage Area"};
@@ -304,19 +304,19 @@ public class GUITable : MonoBehaviour
   	 		
   	 		++menuIndex;
   	 		
-  	 		selectedChart = graphs2[0];
+  	 		selectedChart = graphMenuNames[0];
   	 		dialogs.AddMenu("Charts", "", "", 0, menuIndex);
-  	 		dialogs.AddMenu("Charts", graphs2[0], "", 0, false);
-  	 		Dialogs.CheckMenu(graphs2[0]);
+  	 		dialogs.AddMenu("Charts", graphMenuNames[0], "", 0, false);
+  	 		Dialogs.CheckMenu(graphMenuNames[0]);
   	 		
   	 		// Add items to chart menus	
-  	 		dialogs.AddMenu("Charts", graphs2[1], "", 0, false);
-  	 		dialogs.AddMenu("Charts", graphs2[2], "", 0, false);
-  	 		dialogs.AddMenu("Charts", graphs2[3], "", 0, false);
-  	 		dialogs.AddMenu("Charts", graphs2[4], "", 0, false);
-  	 		dialogs.AddMenu("Charts", graphs2[5], "", 0, false);
-  	 		dialogs.AddMenu("Charts", graphs2[6], "", 0, false);
-  	 		dialogs.AddMenu("Charts", graphs2[7], "", 0, false);
+  	 		dialogs.AddMenu("Charts", graphMenuNames[1], "", 0, false);
+  	 		dialogs.AddMenu("Charts", graphMenuNames[2], "", 0, false);
+  	 		dialogs.AddMenu("Charts", graphMenuNames[3], "", 0, false);
+  	 		dialogs.AddMenu("Charts", graphMenuNames[4], "", 0, false);
+  	 		dialogs.AddMenu("Charts", graphMenuNames[5], "", 0, false);
+  	 		dialogs.AddMenu("Charts", graphMenuNames[6], "", 0, false);
+  	 		dialogs.AddMenu("Charts", graphMenuNames[7], "", 0, false);
   	 		
   	 		// Add chart menu options
   	 		++menuIndex;
@@ -572,9 +572,9 @@ public class GUITable : MonoBehaviour
 					if(menuSelected)
 						return;
 					// Change chart type
-					for(k = 0; k<(graphs2.Length); ++k)
+					for(k = 0; k<(graphMenuNames.Length); ++k)
 					{
-						if(graphs2[k].Equals(action))
+						if(graphMenuNames[k].Equals(action))
 						{
 							// Chart menu indexes 0 to 2 are bar styles (type 0), 3 and 4 are Pie
 							// and Line (types 1 and 2), and 5 to 7 are area styles (type 3, style
