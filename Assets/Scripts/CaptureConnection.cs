@@ -66,8 +66,8 @@ public partial class CaptureConnection
 			// The handle keeps the delegate alive so the native side never calls a collected
 			// function pointer; freed in OnApplicationQuit.
 			startCallbackHandle = GCHandle.Alloc(callback);
-			IntPtr intptrCalback = Marshal.GetFunctionPointerForDelegate(callback);
-			RegisterCaptureStartCallback(intptrCalback);
+			IntPtr intptrCallback = Marshal.GetFunctionPointerForDelegate(callback);
+			RegisterCaptureStartCallback(intptrCallback);
 		}
 		{
 			CaptureHasEndedCallback callback = CaptureHasEnded;

@@ -77,7 +77,7 @@ public class GUINavegation : MonoBehaviour
 
 	public virtual void OnApplicationQuit()
 	{
-		// Saved is read through the UnityScript runtime, not as a typed member.
+		// isSaved is read through the UnityScript runtime, not as a typed member.
 		if (!RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(typeof(GUITable), "isSaved")))
 		{
 			int value = GUITable.dialogs.SetWarnMessage("You are exiting the application without saving changes", Dialogs.MessageButtons.YesNo);
