@@ -83,7 +83,7 @@ public class BarChart : MonoBehaviour
 								angles.y = -90 * i;
 								rotation.eulerAngles = angles;
 								intBar.transform.localRotation = rotation;
-								((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[i]) / maxValue * 7);
+								(intBar.GetComponent("BarPiece") as BarPiece).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[i]) / maxValue * 7);
 								graphChart.AddObject(intBar);
 							}
 							i++;
@@ -100,10 +100,10 @@ public class BarChart : MonoBehaviour
 							indexZ = 0;
 							// Without a names row, series are labelled Data-0, Data-1 and so on. A
 							// names column gets no label.
-							if (!(GUITable.firstRowHasNames))
+							if (!GUITable.firstRowHasNames)
 							{
 								tempStr = "Data-" + indexStr;
-								if (i != GUITable.firstCol || !(GUITable.firstColumnHasNames))
+								if (i != GUITable.firstCol || !GUITable.firstColumnHasNames)
 								{
 									graphChart.AddGUIField(tempStr);
 								}
@@ -132,7 +132,7 @@ public class BarChart : MonoBehaviour
 								{
 									// The same skip applies when only the first column holds
 									// names.
-									if (!(GUITable.firstRowHasNames) && i == GUITable.firstCol && GUITable.firstColumnHasNames)
+									if (!GUITable.firstRowHasNames && i == GUITable.firstCol && GUITable.firstColumnHasNames)
 									{
 										indexStr--;
 										indexX--;
@@ -146,7 +146,7 @@ public class BarChart : MonoBehaviour
 									angles.y = -90 * j;
 									rotation.eulerAngles = angles;
 									intBar.transform.localRotation = rotation;
-									((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (i - 1) + j - 1]) / maxValue * 7);
+									(intBar.GetComponent("BarPiece") as BarPiece).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (i - 1) + j - 1]) / maxValue * 7);
 									graphChart.AddObject(intBar);
 								}
 								j++;
@@ -166,10 +166,10 @@ public class BarChart : MonoBehaviour
 						while (i <= GUITable.lastRow)
 						{
 							indexZ = 0;
-							if (!(GUITable.firstColumnHasNames))
+							if (!GUITable.firstColumnHasNames)
 							{
 								tempStr = "Data-" + indexStr;
-								if (i != GUITable.firstRow || !(GUITable.firstRowHasNames))
+								if (i != GUITable.firstRow || !GUITable.firstRowHasNames)
 								{
 									graphChart.AddGUIField(tempStr);
 								}
@@ -189,7 +189,7 @@ public class BarChart : MonoBehaviour
 								}
 								else
 								{
-									if (!(GUITable.firstColumnHasNames) && i == GUITable.firstRow && GUITable.firstRowHasNames)
+									if (!GUITable.firstColumnHasNames && i == GUITable.firstRow && GUITable.firstRowHasNames)
 									{
 										indexStr--;
 										indexX--;
@@ -203,7 +203,7 @@ public class BarChart : MonoBehaviour
 									angles.y = -90 * j;
 									rotation.eulerAngles = angles;
 									intBar.transform.localRotation = rotation;
-									((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (j - 1) + (i - 1)]) / maxValue * 7);
+									(intBar.GetComponent("BarPiece") as BarPiece).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (j - 1) + (i - 1)]) / maxValue * 7);
 									graphChart.AddObject(intBar);
 								}
 								j++;
@@ -235,7 +235,7 @@ public class BarChart : MonoBehaviour
 								rotation.eulerAngles = angles;
 								intBar.transform.localRotation = rotation;
 								intBar.transform.localPosition = new Vector3(0, posZ, 0);
-								((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[i]) / totalValues[0] * 7);
+								(intBar.GetComponent("BarPiece") as BarPiece).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[i]) / totalValues[0] * 7);
 								tempStr = "Data-" + indexStr;
 								indexStr++;
 								graphChart.AddGUIField(tempStr);
@@ -247,7 +247,7 @@ public class BarChart : MonoBehaviour
 							i++;
 						}
 					}
-					else if (!(isVertical))
+					else if (!isVertical)
 					{
 						i = GUITable.firstCol;
 						while (i <= GUITable.lastCol)
@@ -268,7 +268,7 @@ public class BarChart : MonoBehaviour
 								}
 								else
 								{
-									if (!(GUITable.firstRowHasNames) && i == GUITable.firstCol && GUITable.firstColumnHasNames)
+									if (!GUITable.firstRowHasNames && i == GUITable.firstCol && GUITable.firstColumnHasNames)
 									{
 										indexStr--;
 										indexX--;
@@ -289,12 +289,12 @@ public class BarChart : MonoBehaviour
 									angles.y = 0;
 									rotation.eulerAngles = angles;
 									intBar.transform.localRotation = rotation;
-									((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (i - 1) + j - 1]) / maxValue * (9.0f / totalValues2.Length));
+									(intBar.GetComponent("BarPiece") as BarPiece).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (i - 1) + j - 1]) / maxValue * (9.0f / totalValues2.Length));
 									intBar.transform.localPosition = new Vector3(indexX * 1.5f, posZ, 0);
 									// The index is the 0-based data row, so pieces from the same
 									// row share an index across stacks. For example, firstRow 2
 									// with a names row, at row 3, gives 0.
-									graphChart.AddObjectAtIndex(intBar, j - GUITable.firstRow - (!(GUITable.firstRowHasNames) ? 0 : 1));
+									graphChart.AddObjectAtIndex(intBar, j - GUITable.firstRow - (!GUITable.firstRowHasNames ? 0 : 1));
 									posZ += UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (i - 1) + j - 1]) / maxValue * (9.0f / totalValues2.Length);
 								}
 								j++;
@@ -326,7 +326,7 @@ public class BarChart : MonoBehaviour
 								}
 								else
 								{
-									if (!(GUITable.firstColumnHasNames) && i == GUITable.firstRow && GUITable.firstRowHasNames)
+									if (!GUITable.firstColumnHasNames && i == GUITable.firstRow && GUITable.firstRowHasNames)
 									{
 										indexStr--;
 										indexX--;
@@ -343,9 +343,9 @@ public class BarChart : MonoBehaviour
 									angles.y = 0;
 									rotation.eulerAngles = angles;
 									intBar.transform.localRotation = rotation;
-									((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (j - 1) + (i - 1)]) / maxValue * (9.0f / totalValues2.Length));
+									(intBar.GetComponent("BarPiece") as BarPiece).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (j - 1) + (i - 1)]) / maxValue * (9.0f / totalValues2.Length));
 									intBar.transform.localPosition = new Vector3(indexX * 1.5f, posZ, 0);
-									graphChart.AddObjectAtIndex(intBar, j - GUITable.firstCol - (!(GUITable.firstColumnHasNames) ? 0 : 1));
+									graphChart.AddObjectAtIndex(intBar, j - GUITable.firstCol - (!GUITable.firstColumnHasNames ? 0 : 1));
 									posZ += UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (j - 1) + (i - 1)]) / maxValue * (9.0f / totalValues2.Length);
 								}
 								j++;
@@ -386,7 +386,7 @@ public class BarChart : MonoBehaviour
 								rotation.eulerAngles = angles;
 								intBar.transform.localRotation = rotation;
 								intBar.transform.localPosition = new Vector3(0, posZ, 0);
-								((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[i]) / totalValues[0] * 7);
+								(intBar.GetComponent("BarPiece") as BarPiece).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[i]) / totalValues[0] * 7);
 								tempStr = "Data-" + indexStr;
 								indexStr++;
 								graphChart.AddGUIField(tempStr);
@@ -396,7 +396,7 @@ public class BarChart : MonoBehaviour
 							i++;
 						}
 					}
-					else if (!(isVertical))
+					else if (!isVertical)
 					{
 						i = GUITable.firstCol;
 						while (i <= GUITable.lastCol)
@@ -417,7 +417,7 @@ public class BarChart : MonoBehaviour
 								}
 								else
 								{
-									if (!(GUITable.firstRowHasNames) && i == GUITable.firstCol && GUITable.firstColumnHasNames)
+									if (!GUITable.firstRowHasNames && i == GUITable.firstCol && GUITable.firstColumnHasNames)
 									{
 										indexStr--;
 										indexX--;
@@ -437,9 +437,9 @@ public class BarChart : MonoBehaviour
 									angles.y = 0;
 									rotation.eulerAngles = angles;
 									intBar.transform.localRotation = rotation;
-									((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (i - 1) + j - 1]) / totalValues[i - GUITable.firstCol] * 7);
+									(intBar.GetComponent("BarPiece") as BarPiece).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (i - 1) + j - 1]) / totalValues[i - GUITable.firstCol] * 7);
 									intBar.transform.localPosition = new Vector3(indexX * 1.5f, posZ, 0);
-									graphChart.AddObjectAtIndex(intBar, j - GUITable.firstRow - (!(GUITable.firstRowHasNames) ? 0 : 1));
+									graphChart.AddObjectAtIndex(intBar, j - GUITable.firstRow - (!GUITable.firstRowHasNames ? 0 : 1));
 									posZ += UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (i - 1) + j - 1]) / totalValues[i - GUITable.firstCol] * 7;
 								}
 								j++;
@@ -471,7 +471,7 @@ public class BarChart : MonoBehaviour
 								}
 								else
 								{
-									if (!(GUITable.firstColumnHasNames) && i == GUITable.firstRow && GUITable.firstRowHasNames)
+									if (!GUITable.firstColumnHasNames && i == GUITable.firstRow && GUITable.firstRowHasNames)
 									{
 										indexStr--;
 										indexX--;
@@ -488,9 +488,9 @@ public class BarChart : MonoBehaviour
 									angles.y = 0;
 									rotation.eulerAngles = angles;
 									intBar.transform.localRotation = rotation;
-									((intBar.GetComponent("BarPiece") as BarPiece)).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (j - 1) + (i - 1)]) / totalValues[i - GUITable.firstRow] * 7);
+									(intBar.GetComponent("BarPiece") as BarPiece).SetLimits(UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (j - 1) + (i - 1)]) / totalValues[i - GUITable.firstRow] * 7);
 									intBar.transform.localPosition = new Vector3(indexX * 1.5f, posZ, 0);
-									graphChart.AddObjectAtIndex(intBar, j - GUITable.firstCol - (!(GUITable.firstColumnHasNames) ? 0 : 1));
+									graphChart.AddObjectAtIndex(intBar, j - GUITable.firstCol - (!GUITable.firstColumnHasNames ? 0 : 1));
 									posZ += UnityBuiltins.parseFloat(GUITable.cellData[GUITable.maxRows * (j - 1) + (i - 1)]) / totalValues[i - GUITable.firstRow] * 7;
 								}
 								j++;
@@ -593,7 +593,7 @@ public class BarChart : MonoBehaviour
 					i++;
 				}
 			}
-			else if ((isVertical && GUITable.graphStyle == 0) || (!(isVertical) && GUITable.graphStyle > 0))
+			else if ((isVertical && GUITable.graphStyle == 0) || (!isVertical && GUITable.graphStyle > 0))
 			{
 				totalValues = new float[GUITable.lastCol - GUITable.firstCol + 1];
 				totalValues2 = new float[GUITable.lastRow - GUITable.firstRow + 1];
